@@ -6,6 +6,18 @@ using System.Collections.Generic;
 /// </summary>
 public class GameInfo 
 {
+	public enum WORD_INDEX
+	{
+		INDEX_KR = 0,
+	}
+
+	public enum GAME_LEVEL
+	{
+		LEVEL_EASY = 0,
+		LEVEL_NORMAL = 1,
+		LEVEL_HARD = 2,
+	}
+
 	// [[ ------ 서버 정보 ------ ]]
 	public static string		g_szUserId = string.Empty;
 	public static string 		g_szUserKey = string.Empty;	

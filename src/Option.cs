@@ -1,4 +1,5 @@
 using UnityEngine;
+using Rhythm.DefineSpace;
 
 /// <summary>
 /// Option window. Three volume sliders span x -158..158, mapped to 0..1, plus a Korean/English
