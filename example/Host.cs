@@ -299,6 +299,9 @@ public class Host
 	{
 		List<string> list = new List<string>();
 		list.Add("level " + EngineHost.LoadedLevel);
+		foreach (Collider c in EngineHost.SceneComponents<Collider>())
+			if (c.gameObject.active && c.name.StartsWith("_"))
+				list.Add("button " + c.name);
 		foreach (TextMesh text in EngineHost.SceneComponents<TextMesh>())
 			if (text.gameObject.active && text.text.Length > 0)
 				list.Add("text " + text.name + ": " + text.text);
