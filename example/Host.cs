@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -37,8 +38,18 @@ public class Host
 				if (!field.IsLiteral && !field.IsInitOnly)
 					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
 			if (type.TypeInitializer != null)
-				type.TypeInitializer.Invoke(null, null);
+				RunInitializer(type.TypeInitializer);
 		}
+	}
+
+	/// <summary>Runs a type's static initialisers again (reflection's Invoke skips a type already initialised).</summary>
+	static void RunInitializer(ConstructorInfo ctor)
+	{
+		DynamicMethod method = new DynamicMethod("Init", null, Type.EmptyTypes, ctor.DeclaringType, true);
+		ILGenerator il = method.GetILGenerator();
+		il.Emit(OpCodes.Call, ctor);
+		il.Emit(OpCodes.Ret);
+		method.Invoke(null, null);
 	}
 
 	/// <summary>The first scene: the login scene where a server is used, else the web login that goes on locally.</summary>
@@ -65,8 +76,13 @@ public class Host
 	public void Wait(float fSeconds)
 	{
 		int iFrames = (int)Math.Round(fSeconds / EngineHost.FrameTime);
-		for (int i = 0; i < iFrames || EngineHost.PendingRequests > 0; i++)
+		bool bPending = EngineHost.PendingRequests > 0;
+		for (int i = 0; i < iFrames || bPending; i++)
+		{
+			// one more frame after the last request is done, so its waiting coroutine goes on
+			bPending = EngineHost.PendingRequests > 0;
 			Step();
+		}
 	}
 
 	/// <summary>Runs one typed command and returns what changed on screen.</summary>
@@ -88,7 +104,7 @@ public class Host
 			case "touch": Touch(szArg); break;
 			case "lift": Lift(); break;
 			case "gui": Gui(szArg); break;
-			case "type": EngineHost.Type(szArg); Step(); break;
+			case "type": EngineHost.Type(szArg); Step(); Step(); break;
 			case "wait": Wait(float.Parse(szArg, System.Globalization.CultureInfo.InvariantCulture)); break;
 			case "page": Page(szArg); break;
 			case "show": m_listShown.Clear(); break;
@@ -111,7 +127,7 @@ public class Host
 		return gObj;
 	}
 
-	/// <summary>The screen point at which some camera's ray meets this object's collider first.</summary>
+	/// <summary>The on-screen point at which some camera's ray meets this object's collider first.</summary>
 	public static bool ScreenPointOf(GameObject gObj, out Vector3 vScreen)
 	{
 		vScreen = Vector3.zero;
@@ -123,7 +139,7 @@ public class Host
 				continue;
 			vScreen = EngineHost.WorldToScreen(cam, gObj.transform.position);
 			RaycastHit hit;
-			if (Physics.Raycast(cam.ScreenPointToRay(vScreen), out hit, 100000) && hit.transform.gameObject == gObj)
+			if (vScreen.x >= 0 && vScreen.x <= Screen.width && vScreen.y >= 0 && vScreen.y <= Screen.height && Physics.Raycast(cam.ScreenPointToRay(vScreen), out hit, 100000) && hit.transform.gameObject == gObj)
 				return true;
 		}
 		return false;
@@ -141,8 +157,7 @@ public class Host
 		EngineHost.PressMouse();
 		Step();
 		EngineHost.ReleaseMouse();
-		Step();
-		Step();
+		Wait(0.1f);
 	}
 
 	void Down(string szName)
@@ -246,12 +261,12 @@ public class Host
 		Step();
 	}
 
-	/// <summary>Clicks the GUI control drawn with this text; for a label, the field or toggle on its row.</summary>
+	/// <summary>Clicks the GUI control drawn with this text (an enabled one first); for a label, the field or toggle on its row (or under it).</summary>
 	void Gui(string szLabel)
 	{
 		GuiRecord target = null;
 		foreach (GuiRecord record in EngineHost.Drawn)
-			if (record.m_szText == szLabel && record.m_szKind != "window" && record.m_szKind != "texture")
+			if (record.m_szText == szLabel && record.m_szKind != "window" && record.m_szKind != "texture" && (target == null || record.m_bEnabled || !target.m_bEnabled))
 				target = record;
 		if (target != null && target.m_szKind == "label")
 		{
@@ -263,9 +278,13 @@ public class Host
 				bool bInput = record.m_szKind == "field" || record.m_szKind.StartsWith("toggle");
 				float fRow = Math.Abs((record.m_rect.y + record.m_rect.height / 2) - (label.m_rect.y + label.m_rect.height / 2));
 				float fGap = Math.Abs((record.m_rect.x + record.m_rect.width / 2) - (label.m_rect.x + label.m_rect.width / 2));
-				if (bInput && fRow < record.m_rect.height && fGap < fBest)
+				// else a field just under the label, when none is on its row
+				float fBelow = record.m_rect.y - (label.m_rect.y + label.m_rect.height);
+				bool bRow = fRow < record.m_rect.height;
+				float fScore = bRow ? fGap : fBelow + Screen.width;
+				if (bInput && (bRow || (fBelow >= 0 && fBelow < label.m_rect.height)) && fScore < fBest)
 				{
-					fBest = fGap;
+					fBest = fScore;
 					target = record;
 				}
 			}
@@ -279,6 +298,7 @@ public class Host
 		EngineHost.PressMouse();
 		Step();
 		EngineHost.ReleaseMouse();
+		Step();
 		Step();
 	}
 
@@ -305,10 +325,48 @@ public class Host
 		foreach (TextMesh text in EngineHost.SceneComponents<TextMesh>())
 			if (text.gameObject.active && text.text.Length > 0)
 				list.Add("text " + text.name + ": " + text.text);
+		AddDigits(list);
 		foreach (GuiRecord record in EngineHost.Drawn)
 			if (record.m_szKind != "texture" && (record.m_szText.Length > 0 || record.m_szKind != "window"))
 				list.Add("gui " + record.m_szKind + ": " + record.m_szText.Replace("\n", " / "));
 		return list;
+	}
+
+	/// <summary>
+	/// Digit planes (SetImageNum, named by their digit) under each parent, left to right; a change
+	/// of layer or a gap wider than twice the narrowest parts two numbers.
+	/// </summary>
+	static void AddDigits(List<string> list)
+	{
+		List<Transform> listParent = new List<Transform>();
+		Dictionary<Transform, List<Transform>> dicDigit = new Dictionary<Transform, List<Transform>>();
+		foreach (SetImageNum num in EngineHost.SceneComponents<SetImageNum>())
+		{
+			Transform parent = num.transform.parent;
+			if (!num.gameObject.active || parent == null || !parent.gameObject.active)
+				continue;
+			if (!dicDigit.ContainsKey(parent))
+			{
+				listParent.Add(parent);
+				dicDigit[parent] = new List<Transform>();
+			}
+			dicDigit[parent].Add(num.transform);
+		}
+		foreach (Transform parent in listParent)
+		{
+			List<Transform> listDigit = dicDigit[parent];
+			listDigit.Sort((a, b) => a.position.x.CompareTo(b.position.x));
+			float fGap = float.MaxValue;
+			for (int i = 1; i < listDigit.Count; i++)
+				fGap = Math.Min(fGap, listDigit[i].position.x - listDigit[i - 1].position.x);
+			StringBuilder sb = new StringBuilder(listDigit[0].name);
+			for (int i = 1; i < listDigit.Count; i++)
+			{
+				bool bApart = listDigit[i].gameObject.layer != listDigit[i - 1].gameObject.layer || listDigit[i].position.x - listDigit[i - 1].position.x > 2 * fGap;
+				sb.Append(bApart ? " " : string.Empty).Append(listDigit[i].name);
+			}
+			list.Add("digits " + parent.name + ": " + sb);
+		}
 	}
 
 	public string Changes()

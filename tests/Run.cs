@@ -42,13 +42,20 @@ static class Run
 		}
 	}
 
+	/// <summary>The stand-in services go down, cutting live sessions; the next use starts new ones.</summary>
+	public static void StopServices()
+	{
+		Services.Stop();
+		s_services = null;
+	}
+
 	/// <summary>Posts a form to the stand-in sign-in service as the game does and returns the answer.</summary>
 	public static string Post(string szPage, params string[] fields)
 	{
 		List<KeyValuePair<string, string>> list = new List<KeyValuePair<string, string>>();
 		for (int i = 0; i + 1 < fields.Length; i += 2)
 			list.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-		using (HttpClient client = new HttpClient())
+		using (HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }))
 			return client.PostAsync("http://127.0.0.1:" + Services.HttpPort + "/appsupport/" + szPage, new FormUrlEncodedContent(list)).Result.Content.ReadAsStringAsync().Result;
 	}
 

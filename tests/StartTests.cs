@@ -41,12 +41,16 @@ public class StartTests
 	{
 		Host host = Run.ToMenu();
 		EngineHost.Events.Clear();
-		host.Do("click _BtPlay");
+		host.Do("down _BtPlay");
+		EngineHost.ReleaseMouse();
+		host.Step();
 
 		Assert.Contains("sound menu_sfx1 at 1", EngineHost.Events);
 		Assert.Contains("sound menu_sfx3 at 1", EngineHost.Events);
-		Assert.Contains("loading level _PlayList", EngineHost.Events);
+		Assert.True(Application.isLoadingLevel);
 		Assert.True(GameObject.Find("ServerClient").GetComponent<ServerClient>().GetLoadingWindowVisible());
+		host.Step();
+		Assert.Equal("_PlayList", EngineHost.LoadedLevel);
 	}
 
 	[Fact]

@@ -9,7 +9,7 @@ public class AppRankingSystem : MonoBehaviour
 	public delegate void OnRankingListResult(bool isError, int Count, int[] rank, string[] uid, string[] lang, int[] Score, string[] data, float[] fPercent);
 
 	const string m_szPlayer = "Player";
-	static readonly Dictionary<string, int> s_dicBest = new Dictionary<string, int>();
+	static Dictionary<string, int> s_dicBest = new Dictionary<string, int>();
 
 	OnUpdateRankingResult m_onUpdate;
 	OnRankingListResult m_onList;

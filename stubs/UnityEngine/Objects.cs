@@ -219,6 +219,7 @@ namespace UnityEngine
 		internal IEnumerator m_routine;
 		internal object m_wait;
 		internal bool m_bDone;
+		internal int m_iFrame;
 	}
 
 	public sealed class WaitForSeconds : YieldInstruction
