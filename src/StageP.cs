@@ -57,6 +57,7 @@ public class StageP : MonoBehaviour
 			// Normal , Fast , Blind
 			m_iCurGameLevel = GameInfo.g_iGameLevel;
 			SetReturnCoin (m_iCurGameLevel);
+			SetCurPlayCount ();
 		}
 
 		if (m_gObjSubPlane.renderer.material.color.a >= 1.0f)
