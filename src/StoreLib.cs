@@ -19,5 +19,7 @@ public class StoreLib : MonoBehaviour
 
 	public void BuyItem(int idx, OnResultDelegate proc)
 	{
+		onResult = proc;
+		GetComponent<AppBillingSystem>().Purchase(idx, delegate(int iResult) { onResult(iResult == resultSuccess, idx); });
 	}
 }
