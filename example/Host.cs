@@ -116,9 +116,12 @@ public class Host
 
 	// ---------------- input ----------------
 
-	/// <summary>An active object by name, or else the first whose name starts with it.</summary>
+	/// <summary>An active object with a collider by name, or else any active object by name, or else the first with a collider whose name starts with it.</summary>
 	public static GameObject FindObject(string szName)
 	{
+		foreach (Collider c in EngineHost.SceneComponents<Collider>())
+			if (c.gameObject.active && c.name == szName)
+				return c.gameObject;
 		GameObject gObj = GameObject.Find(szName);
 		if (gObj == null)
 			foreach (Collider c in EngineHost.SceneComponents<Collider>())
