@@ -11,7 +11,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-internal class StandInGameServer
+internal class StandInGameServer : StandInListener
 {
 	// As in ServerClient.cs.
 	private const int HEADER_IDENTIFY = 0x2B871B9;
@@ -37,72 +37,13 @@ internal class StandInGameServer
 	private const byte SMSG_PASSKEYFAILED = 2;
 
 	private StandInUserStore m_cStore;
-	private TcpListener m_cListener;
-	private volatile bool m_bRunning;
-	private List<TcpClient> m_xListClient = new List<TcpClient>();
 
-	public StandInGameServer(StandInUserStore cStore, int iPort)
+	public StandInGameServer(StandInUserStore cStore, int iPort) : base(iPort)
 	{
 		m_cStore = cStore;
-		m_cListener = new TcpListener(IPAddress.Loopback, iPort);
 	}
 
-	public int Port
-	{
-		get { return ((IPEndPoint)m_cListener.LocalEndpoint).Port; }
-	}
-
-	public void Start()
-	{
-		m_cListener.Start();
-		m_bRunning = true;
-		Thread cThread = new Thread(AcceptLoop);
-		cThread.IsBackground = true;
-		cThread.Start();
-	}
-
-	public void Stop()
-	{
-		m_bRunning = false;
-		m_cListener.Stop();
-		lock (m_xListClient)
-		{
-			foreach (TcpClient cClient in m_xListClient)
-			{
-				cClient.Close();
-			}
-		}
-	}
-
-	private void AcceptLoop()
-	{
-		while (m_bRunning)
-		{
-			TcpClient cClient;
-			try
-			{
-				cClient = m_cListener.AcceptTcpClient();
-			}
-			catch (SocketException)
-			{
-				break;
-			}
-			catch (ObjectDisposedException)
-			{
-				break;
-			}
-
-			lock (m_xListClient)
-			{
-				m_xListClient.Add(cClient);
-			}
-			Thread cThread = new Thread(ServeClient);
-			cThread.IsBackground = true;
-			cThread.Start(cClient);
-		}
-	}
-
-	private void ServeClient(object oClient)
+	protected override void ServeClient(object oClient)
 	{
 		TcpClient cClient = (TcpClient)oClient;
 		StandInUserRecord cUser = null;
@@ -158,10 +99,6 @@ internal class StandInGameServer
 						cUser.m_cSession = null;
 					}
 				}
-			}
-			lock (m_xListClient)
-			{
-				m_xListClient.Remove(cClient);
 			}
 			cClient.Close();
 		}

@@ -12,69 +12,22 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-internal class StandInSignInServer
+internal class StandInSignInServer : StandInListener
 {
 	private const string MESSAGE_HEADER = "<MESSAGE_HEADER/>";
 	private const string GAME_SERVER_IP = "127.0.0.1";
 
 	private StandInUserStore m_cStore;
-	private TcpListener m_cListener;
 	private int m_iGamePort;
-	private volatile bool m_bRunning;
 	private byte[] m_aBannerPng = MakeBlankPng();
 
-	public StandInSignInServer(StandInUserStore cStore, int iPort, int iGamePort)
+	public StandInSignInServer(StandInUserStore cStore, int iPort, int iGamePort) : base(iPort)
 	{
 		m_cStore = cStore;
 		m_iGamePort = iGamePort;
-		m_cListener = new TcpListener(IPAddress.Loopback, iPort);
 	}
 
-	public int Port
-	{
-		get { return ((IPEndPoint)m_cListener.LocalEndpoint).Port; }
-	}
-
-	public void Start()
-	{
-		m_cListener.Start();
-		m_bRunning = true;
-		Thread cThread = new Thread(AcceptLoop);
-		cThread.IsBackground = true;
-		cThread.Start();
-	}
-
-	public void Stop()
-	{
-		m_bRunning = false;
-		m_cListener.Stop();
-	}
-
-	private void AcceptLoop()
-	{
-		while (m_bRunning)
-		{
-			TcpClient cClient;
-			try
-			{
-				cClient = m_cListener.AcceptTcpClient();
-			}
-			catch (SocketException)
-			{
-				break;
-			}
-			catch (ObjectDisposedException)
-			{
-				break;
-			}
-
-			Thread cThread = new Thread(ServeClient);
-			cThread.IsBackground = true;
-			cThread.Start(cClient);
-		}
-	}
-
-	private void ServeClient(object oClient)
+	protected override void ServeClient(object oClient)
 	{
 		TcpClient cClient = (TcpClient)oClient;
 		try

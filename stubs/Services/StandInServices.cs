@@ -3,6 +3,9 @@
 
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 
 public class StandInServices
 {
@@ -49,6 +52,84 @@ public class StandInServices
 			m_cGame.Stop();
 		}
 	}
+}
+
+/// <summary>A TCP listener on 127.0.0.1 that serves each connection on a thread of its own.</summary>
+internal abstract class StandInListener
+{
+	private TcpListener m_cListener;
+	private volatile bool m_bRunning;
+	private List<TcpClient> m_xListClient = new List<TcpClient>();
+
+	protected StandInListener(int iPort)
+	{
+		m_cListener = new TcpListener(IPAddress.Loopback, iPort);
+	}
+
+	public int Port
+	{
+		get { return ((IPEndPoint)m_cListener.LocalEndpoint).Port; }
+	}
+
+	public void Start()
+	{
+		m_cListener.Start();
+		m_bRunning = true;
+		Thread cThread = new Thread(AcceptLoop);
+		cThread.IsBackground = true;
+		cThread.Start();
+	}
+
+	/// <summary>Stops listening and closes the open connections.</summary>
+	public void Stop()
+	{
+		m_bRunning = false;
+		m_cListener.Stop();
+		lock (m_xListClient)
+		{
+			foreach (TcpClient cClient in m_xListClient)
+			{
+				cClient.Close();
+			}
+		}
+	}
+
+	private void AcceptLoop()
+	{
+		while (m_bRunning)
+		{
+			TcpClient cClient;
+			try
+			{
+				cClient = m_cListener.AcceptTcpClient();
+			}
+			catch (SocketException)
+			{
+				break;
+			}
+			catch (ObjectDisposedException)
+			{
+				break;
+			}
+
+			lock (m_xListClient)
+			{
+				m_xListClient.Add(cClient);
+			}
+			Thread cThread = new Thread(delegate()
+			{
+				ServeClient(cClient);
+				lock (m_xListClient)
+				{
+					m_xListClient.Remove(cClient);
+				}
+			});
+			cThread.IsBackground = true;
+			cThread.Start();
+		}
+	}
+
+	protected abstract void ServeClient(object oClient);
 }
 
 internal class StandInSongRecord
