@@ -114,13 +114,8 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public Vector3 size = new Vector3(1, 1, 1);
-		public bool enabled = true;
 
-		internal override void CopyFrom(Component original)
-		{
-			size = ((Collider)original).size;
-			enabled = ((Collider)original).enabled;
-		}
+		internal override void CopyFrom(Component original) { size = ((Collider)original).size; }
 	}
 
 	/// <summary>Orthographic, one world unit a screen pixel, the screen centre on the camera's x,y.</summary>

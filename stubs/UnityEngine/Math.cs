@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static Vector3 up { get { return new Vector3(0, 1, 0); } }
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 
-		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+		internal float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
 
 		public void Normalize()
 		{
@@ -75,7 +75,7 @@ namespace UnityEngine
 		public Vector3 m_vTranslation;
 		public Vector3 m_vScale;
 
-		public static Matrix4x4 identity { get { return TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, 1)); } }
+		internal static Matrix4x4 identity { get { return TRS(Vector3.zero, Quaternion.identity, new Vector3(1, 1, 1)); } }
 
 		public static Matrix4x4 TRS(Vector3 vPos, Quaternion q, Vector3 vScale)
 		{
@@ -85,7 +85,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public Vector3 MultiplyPoint(Vector3 v)
+		internal Vector3 MultiplyPoint(Vector3 v)
 		{
 			return new Vector3(v.x * m_vScale.x + m_vTranslation.x, v.y * m_vScale.y + m_vTranslation.y, v.z);
 		}
@@ -100,7 +100,7 @@ namespace UnityEngine
 
 		public Rect(float fX, float fY, float fWidth, float fHeight) { x = fX; y = fY; width = fWidth; height = fHeight; }
 
-		public bool Contains(Vector2 v) { return v.x >= x && v.x < x + width && v.y >= y && v.y < y + height; }
+		internal bool Contains(Vector2 v) { return v.x >= x && v.x < x + width && v.y >= y && v.y < y + height; }
 		public override string ToString() { return "(" + x + ", " + y + ", " + width + ", " + height + ")"; }
 	}
 
@@ -114,7 +114,7 @@ namespace UnityEngine
 		public Color(float fR, float fG, float fB, float fA) { r = fR; g = fG; b = fB; a = fA; }
 		public Color(float fR, float fG, float fB) : this(fR, fG, fB, 1) { }
 
-		public static Color white { get { return new Color(1, 1, 1, 1); } }
+		internal static Color white { get { return new Color(1, 1, 1, 1); } }
 
 		public static Color operator +(Color c, Color d) { return new Color(c.r + d.r, c.g + d.g, c.b + d.b, c.a + d.a); }
 		public static Color operator -(Color c, Color d) { return new Color(c.r - d.r, c.g - d.g, c.b - d.b, c.a - d.a); }

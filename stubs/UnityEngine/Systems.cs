@@ -61,7 +61,6 @@ namespace UnityEngine
 		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 		public static string inputString { get { return s_szTyped; } }
 
-		public static bool GetMouseButton(int iButton) { return iButton == 0 && s_bMouseHeld; }
 		public static bool GetMouseButtonDown(int iButton) { return iButton == 0 && s_bMouseDown; }
 		public static bool GetMouseButtonUp(int iButton) { return iButton == 0 && s_bMouseUp; }
 		public static bool GetKey(KeyCode key) { return s_setHeld.Contains(key); }
@@ -154,7 +153,6 @@ namespace UnityEngine
 		public static void SetInt(string szKey, int iValue) { s_dicPrefs[szKey] = iValue; }
 		public static void SetFloat(string szKey, float fValue) { s_dicPrefs[szKey] = fValue; }
 		public static void SetString(string szKey, string szValue) { s_dicPrefs[szKey] = szValue; }
-		public static bool HasKey(string szKey) { return s_dicPrefs.ContainsKey(szKey); }
 		public static void DeleteAll() { s_dicPrefs.Clear(); }
 	}
 
