@@ -21,9 +21,7 @@ public static partial class Scenes
 		Button("_BtLevelHard", 200, 340, 1000, 180, 60);
 		Make("StageBlockParent", 0, 0, 1200);
 		Button("_ScrollBt", 290, 260, 1100, 30, 80);
-		string[] szButtons = { "_BtMainMenu", "_BtPlayList", "_BtWordSettings", "_BtRanking", "_BtRubyShop" };
-		for (int i = 0; i < szButtons.Length; i++)
-			Button(szButtons[i], -256 + i * 128, -430, 1000, 120, 80);
+		MenuTabs();
 
 		GameObject gObjFull = Make("FullVersion", 0, -100, 1000);
 		gObjFull.tag = "0";

@@ -2,14 +2,6 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	/// <summary>The five menu tabs along the bottom of the two ranking scenes.</summary>
-	static void RankingTabs()
-	{
-		string[] szTabs = { "_BtMainMenu", "_BtPlayList", "_BtWordSettings", "_BtRanking", "_BtRubyShop" };
-		for (int i = 0; i < szTabs.Length; i++)
-			Button(szTabs[i], -256 + 128 * i, -440, 1000, 120, 70);
-	}
-
 	/// <summary>
 	/// The stage list of the rankings: the camera with RankingListCamera, its XmlReader and the
 	/// leaderboard plug-in, the title, coins, the list parent, the scroll button, the menu tabs and
@@ -27,7 +19,7 @@ public static partial class Scenes
 		Text("MainCoin", 220, 430, 1000);
 		Make("RankinglistParent", 0, 0, 1200);
 		Box(Make("_ScrollBt", 290, 260, 1000), 40, 80);
-		RankingTabs();
+		MenuTabs();
 
 		GameObject gObjRow = Make("RankingRow", 0, 0, 0);
 		gObjRow.layer = 10;

@@ -22,7 +22,7 @@ public static partial class Scenes
 		Make("RankinglistParent", 0, 0, 1200);
 		Box(Make("_ScrollBt", 290, 55, 1000), 40, 80);
 		Button("_BtBack", -250, 360, 1000, 100, 60);
-		RankingTabs();
+		MenuTabs();
 
 		GameObject gObjDigit = Make("Digit", 0, 0, 0);
 		gObjDigit.AddComponent<SetImageNum>().m_SimTex = Texes("num", 1);

@@ -50,6 +50,14 @@ public static partial class Scenes
 		return gObj;
 	}
 
+	/// <summary>The five menu buttons along the bottom of the song list, word sets, coin shop and rankings.</summary>
+	static void MenuTabs()
+	{
+		string[] szButtons = { "_BtMainMenu", "_BtPlayList", "_BtWordSettings", "_BtRanking", "_BtRubyShop" };
+		for (int i = 0; i < szButtons.Length; i++)
+			Button(szButtons[i], -256 + i * 128, -430, 1000, 120, 80);
+	}
+
 	public static TextMesh Text(string szName, float fX, float fY, float fZ, GameObject gObjParent = null)
 	{
 		return Make(szName, fX, fY, fZ, gObjParent).AddComponent<TextMesh>();

@@ -45,8 +45,6 @@ public static partial class Scenes
 		Text("MainCoin", 200, 420, 1000);
 		Make("WordSetBlockParent", 0, 0, 1200);
 		Button("_ScrollBt", 290, 260, 1100, 30, 80);
-		string[] szButtons = { "_BtMainMenu", "_BtPlayList", "_BtWordSettings", "_BtRanking", "_BtRubyShop" };
-		for (int i = 0; i < szButtons.Length; i++)
-			Button(szButtons[i], -256 + i * 128, -430, 1000, 120, 80);
+		MenuTabs();
 	}
 }
