@@ -47,20 +47,17 @@ public class RankingTests
 		return szDigits;
 	}
 
-	[Theory]
-	[InlineData(true, new[] { "Morning Beat" })]
-	[InlineData(false, new[] { "Morning Beat", "Blue Wave", "Yellow Road", "Night Drive" })]
-	public void TheListShowsARowPerStageOnlyTheFirstInTheLiteVersionAndTheCoins(bool bLite, string[] szTitles)
+	[Fact]
+	public void TheListShowsOnlyTheFirstStageInTheLiteVersionAndTheCoins()
 	{
 		Host host = new Host(RuntimePlatform.Android);
 		PlayerPrefs.SetInt("FirstPlay", 1);
 		PlayerPrefs.SetInt("UserCurCoin", 120);
 		host.Start();
 		host.Do("wait 3");
-		GameInfo.g_bLiteVersion = bLite;
 		ToRankings(host);
 
-		Assert.Equal(szTitles, Titles());
+		Assert.Equal(new[] { "Morning Beat" }, Titles());
 		Assert.Equal("120", Run.Text("MainCoin"));
 	}
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The song list (_PlayList): levels, starting a song, buying a song, through the example's builders.</summary>
+/// <summary>The song list (_PlayList): levels and starting a song in the lite version, through the example's builders.</summary>
 public class SongListTests
 {
 	/// <summary>From the start menu into the list, waited until it is filled.</summary>
@@ -11,28 +11,13 @@ public class SongListTests
 		host.Do("wait 1");
 	}
 
-	/// <summary>The local full version with these coins, at the list.</summary>
-	static Host FullVersionList(int iCoin)
-	{
-		Host host = Run.ToMenu();
-		GameInfo.g_bLiteVersion = false;
-		PlayerPrefs.SetInt("FirstPlay", 1);
-		PlayerPrefs.SetInt("UserCurCoin", iCoin);
-		ToList(host);
-		return host;
-	}
-
-	static bool Bought(string szIndex)
-	{
-		return Host.FindObject(szIndex + ",").GetComponent<StageP>() != null;
-	}
-
 	[Fact]
 	public void AClickOnABoughtStageStartsItsSongAtTheChosenLevel()
 	{
 		Host host = Run.ToMenu();
 		ToList(host);
 		Assert.Null(Host.FindObject("1,"));
+		Assert.Null(GameObject.Find("_BtBuy"));
 		Assert.Equal("기초 단어 1 - 100", Run.Text("TitleSub"));
 
 		host.Do("click _BtLevelHard");
@@ -63,57 +48,5 @@ public class SongListTests
 		Assert.Equal("30", Run.Text("Coin"));
 		Assert.Equal(new Vector2(0.5f, 0f), GameObject.Find("PlayCount2").renderer.material.mainTextureOffset);
 		Assert.Equal(new Vector2(0f, 0f), GameObject.Find("PlayCount3").renderer.material.mainTextureOffset);
-	}
-
-	[Fact]
-	public void ALocalPurchaseSpendsTheCoinsOrShowsTheyAreShort()
-	{
-		Host host = FullVersionList(400);
-		host.Do("click _BtBuy");
-		Assert.Equal("Blue Wave", Run.Text("PopupTextTarget"));
-		Assert.Equal("300", Run.Text("PopupTextPrice"));
-		Assert.Equal(GameInfo.g_szServerInfo[7], Run.Text("PopupTextMessage"));
-
-		host.Do("click PopupBtYes");
-		Assert.Null(GameObject.Find("Popup"));
-		Assert.True(Bought("1"));
-		Assert.Equal("100", Run.Text("MainCoin"));
-		Assert.Equal("1", PlayerPrefs.GetString("SongBuy1"));
-		Assert.Equal(100, PlayerPrefs.GetInt("UserCurCoin"));
-
-		host.Do("click _BtBuy");
-		host.Do("click PopupBtNo");
-		Assert.Null(GameObject.Find("Popup"));
-		Assert.Null(GameObject.Find("11"));
-
-		host.Do("click _BtBuy");
-		host.Do("click PopupBtYes");
-		Assert.Null(GameObject.Find("Popup"));
-		Assert.NotNull(GameObject.Find("11"));
-		Assert.False(Bought("2"));
-		Assert.Equal("100", Run.Text("MainCoin"));
-	}
-
-	[Fact]
-	public void APurchaseThroughTheGameServerIsKeptByIt()
-	{
-		Host host = Run.ServerSession("songbuyer1");
-		GameInfo.g_bLiteVersion = false;
-		GameObject.Find("ServerClient").GetComponent<ServerClient>().SendCurUserData(0, 0, 400, 0);
-		ToList(host);
-		Assert.Equal("400", Run.Text("MainCoin"));
-
-		host.Do("click _BtBuy");
-		host.Do("click PopupBtYes");
-		host.Do("wait 0.5");
-		Assert.Null(GameObject.Find("Popup"));
-		Assert.True(Bought("1"));
-		Assert.Equal("100", Run.Text("MainCoin"));
-
-		host.Do("click _BtMainMenu");
-		host.Do("wait 3");
-		ToList(host);
-		Assert.True(Bought("1"));
-		Assert.Equal("100", Run.Text("MainCoin"));
 	}
 }
