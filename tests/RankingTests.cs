@@ -58,6 +58,7 @@ public class RankingTests
 		ToRankings(host);
 
 		Assert.Equal(new[] { "Morning Beat" }, Titles());
+		Assert.NotNull(GameObject.Find("_BtGetFullVersion"));
 		Assert.Equal("120", Run.Text("MainCoin"));
 	}
 
@@ -97,6 +98,7 @@ public class RankingTests
 		Assert.Equal("Morning Beat", Run.Text("MainTitle"));
 		Assert.Equal("Player", Run.Text("MainUserId"));
 		Assert.Equal(new[] { "1 Player " + iScore }, Rows());
+		Assert.Contains("digits 1: 1|digits " + iScore + ": " + iScore, string.Join("|", host.Screenshot()));
 		host.Do("click _BtMainMenu");
 		host.Do("wait 0.5");
 		Assert.Equal("_GameStart", EngineHost.LoadedLevel);

@@ -31,5 +31,6 @@ public class WordSetTests
 		Assert.Equal("기초 단어", Run.Text("WordsetName"));
 		Assert.Equal("0", Run.Text("MainCoin"));
 		Assert.Null(GameObject.Find("_BtBuy"));
+		Assert.NotNull(GameObject.Find("_BtGetFullVersion"));
 	}
 }

@@ -23,12 +23,7 @@ public static partial class Scenes
 		Button("_ScrollBt", 290, 260, 1100, 30, 80);
 		MenuTabs();
 
-		GameObject gObjFull = Make("FullVersion", 0, -100, 1000);
-		gObjFull.tag = "0";
-		gObjFull.AddComponent<GetFullVersionInUI>();
-		Make("_SubAlpha", 0, -100, 1005, gObjFull);
-		Button("_BtGetFullVersion", 0, -100, 1000, 400, 120, gObjFull);
-		Button("_BtGetFullVersionClose", 230, -20, 990, 60, 60, gObjFull);
+		FullVersionPrompt("0");
 
 		GameObject gObjPopup = Camera("Popup", 0, 0, 0);
 		Popup popup = gObjPopup.AddComponent<Popup>();

@@ -4,8 +4,9 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// The stage list of the rankings: the camera with RankingListCamera, its XmlReader and the
-	/// leaderboard plug-in, the title, coins, the list parent, the scroll button, the menu tabs and
-	/// the row prefab (a "Title" text, a collider on layer 10) that the script clones per stage.
+	/// leaderboard plug-in, the title, coins, the list parent, the scroll button, the menu tabs, the
+	/// full-version prompt (tag 2) and the row prefab (a "Title" text, a collider on layer 10) that
+	/// the script clones per stage.
 	/// </summary>
 	static void Build_Rankinglist()
 	{
@@ -20,6 +21,7 @@ public static partial class Scenes
 		Make("RankinglistParent", 0, 0, 1200);
 		Box(Make("_ScrollBt", 290, 260, 1000), 40, 80);
 		MenuTabs();
+		FullVersionPrompt("2");
 
 		GameObject gObjRow = Make("RankingRow", 0, 0, 0);
 		gObjRow.layer = 10;

@@ -58,6 +58,17 @@ public static partial class Scenes
 			Button(szButtons[i], -256 + i * 128, -430, 1000, 120, 80);
 	}
 
+	/// <summary>The lite version's prompt in front of a list; the tag names its FullVersionIndex key.</summary>
+	static void FullVersionPrompt(string szTag)
+	{
+		GameObject gObjFull = Make("FullVersion", 0, -100, 1000);
+		gObjFull.tag = szTag;
+		gObjFull.AddComponent<GetFullVersionInUI>();
+		Make("_SubAlpha", 0, -100, 1005, gObjFull);
+		Button("_BtGetFullVersion", 0, -100, 1000, 400, 120, gObjFull);
+		Button("_BtGetFullVersionClose", 230, -20, 990, 60, 60, gObjFull);
+	}
+
 	public static TextMesh Text(string szName, float fX, float fY, float fZ, GameObject gObjParent = null)
 	{
 		return Make(szName, fX, fY, fZ, gObjParent).AddComponent<TextMesh>();

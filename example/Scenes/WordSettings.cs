@@ -4,8 +4,9 @@ public static partial class Scenes
 {
 	/// <summary>
 	/// The word sets: the camera with WordSetCamera, the list's frame (coins, set name, block
-	/// parent, scroll bar, menu buttons), the purchase popup (closed, with its own camera far
-	/// away) and the block prefab that the camera clones once per set, 188 apart from y=230.
+	/// parent, scroll bar, menu buttons), the full-version prompt (tag 1), the purchase popup
+	/// (closed, with its own camera far away) and the block prefab that the camera clones once per
+	/// set, 188 apart from y=230.
 	/// </summary>
 	static void Build_WordSettings()
 	{
@@ -13,6 +14,7 @@ public static partial class Scenes
 		gObjCam.AddComponent<XmlReader>();
 		WordSetCamera wordSet = gObjCam.AddComponent<WordSetCamera>();
 		WordSetFrame();
+		FullVersionPrompt("1");
 
 		GameObject gObjPopup = Camera("Popup", 5000, 0, 0);
 		Popup popup = gObjPopup.AddComponent<Popup>();
