@@ -7,6 +7,9 @@ using UnityEngine;
 /// </summary>
 static class Program
 {
+	/// <summary>The play data and settings, kept from one run to the next as a device keeps them.</summary>
+	const string PREFS_FILE = "PlayerPrefs.txt";
+
 	static int Main(string[] args)
 	{
 		RuntimePlatform platform = RuntimePlatform.Android;
@@ -15,6 +18,7 @@ static class Program
 				platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
 
 		Host host = new Host(platform);
+		EngineHost.LoadPrefs(PREFS_FILE);
 		Console.WriteLine("platform " + platform + "; commands: click NAME, down NAME, move DX DY, up, key KEY, hold KEY, release KEY, touch NAME, lift, gui LABEL, type TEXT, wait SECONDS, page METHOD VALUE, show, quit");
 		Console.Write(host.Start());
 		string szLine;
@@ -28,6 +32,7 @@ static class Program
 				break;
 		}
 		EngineHost.ApplicationQuit();
+		EngineHost.SavePrefs(PREFS_FILE);
 		return 0;
 	}
 }
