@@ -1,235 +1,119 @@
 // Stand-in for the game's sign-in web service (http://203.0.113.10/appsupport/...), not the real one.
-// A plain HTTP/1.1 server on TcpListener: one request per connection, answered with
-// Content-Length and "Connection: close". Runs reach it through http_proxy, so the request
-// target may be in absolute form; the host part is ignored.
+// Kestrel on 127.0.0.1, one endpoint for each page. Runs reach it through http_proxy, so the request
+// target may be in absolute form; Kestrel takes its path and the host part is ignored.
 
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
-using System.Net;
-using System.Net.Sockets;
+using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Primitives;
 
-internal class StandInSignInServer : StandInListener
+internal class StandInSignInServer
 {
 	private const string MESSAGE_HEADER = "<MESSAGE_HEADER/>";
 	private const string GAME_SERVER_IP = "127.0.0.1";
 
+	// A 1x1 white grayscale PNG.
+	private static readonly byte[] BANNER_PNG =
+	{
+		0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0x00, 0x00, 0x0D, 0x49, 0x48, 0x44, 0x52,
+		0x00, 0x00, 0x00, 0x01, 0x00, 0x00, 0x00, 0x01, 0x08, 0x00, 0x00, 0x00, 0x00, 0x3A, 0x7E, 0x9B,
+		0x55, 0x00, 0x00, 0x00, 0x0A, 0x49, 0x44, 0x41, 0x54, 0x78, 0x9C, 0x63, 0xF8, 0x0F, 0x00, 0x01,
+		0x01, 0x01, 0x00, 0xB1, 0x38, 0xF6, 0x14, 0x00, 0x00, 0x00, 0x00, 0x49, 0x45, 0x4E, 0x44, 0xAE,
+		0x42, 0x60, 0x82,
+	};
+
 	private StandInUserStore m_cStore;
 	private int m_iGamePort;
-	private byte[] m_aBannerPng = MakeBlankPng();
+	private WebApplication m_cApp;
 
-	public StandInSignInServer(StandInUserStore cStore, int iPort, int iGamePort) : base(iPort)
+	public StandInSignInServer(StandInUserStore cStore, int iPort, int iGamePort)
 	{
 		m_cStore = cStore;
 		m_iGamePort = iGamePort;
+
+		// No logging, no configuration files; StandInServices starts and stops it, not the console's signals.
+		WebApplicationBuilder cBuilder = WebApplication.CreateEmptyBuilder(new WebApplicationOptions());
+		cBuilder.WebHost.UseKestrelCore();
+		cBuilder.Services.AddRoutingCore();
+		cBuilder.Services.AddSingleton<IHostLifetime, NoLifetime>();
+		m_cApp = cBuilder.Build();
+		m_cApp.Urls.Add("http://127.0.0.1:" + iPort);
+
+		m_cApp.Map("/appsupport/join.asp", async (HttpRequest cRequest) => Join(await ReadFields(cRequest)));
+		m_cApp.Map("/appsupport/login.asp", async (HttpRequest cRequest) => Login(await ReadFields(cRequest)));
+		m_cApp.Map("/appsupport/findid.asp", async (HttpRequest cRequest) => FindId(await ReadFields(cRequest)));
+		m_cApp.Map("/appsupport/banner.asp", () => Results.Bytes(BANNER_PNG, "image/png"));
+		m_cApp.MapFallback("{**szPath}", () => Results.Text("not found\r\n", "text/plain", null, StatusCodes.Status404NotFound));
 	}
 
-	protected override void ServeClient(object oClient)
+	/// <summary>The bound port (the one picked when 0 was given), once started.</summary>
+	public int Port
 	{
-		TcpClient cClient = (TcpClient)oClient;
-		try
-		{
-			NetworkStream cStream = cClient.GetStream();
-			string szMethod;
-			string szTarget;
-			Dictionary<string, string> xDicHeader;
-			byte[] aBody;
-
-			if (!ReadRequest(cStream, out szMethod, out szTarget, out xDicHeader, out aBody))
-			{
-				return;
-			}
-
-			// Absolute form "http://host/path?query" -> "/path?query".
-			string szPath = szTarget;
-			int iScheme = szPath.IndexOf("://", StringComparison.Ordinal);
-			if (iScheme >= 0)
-			{
-				int iSlash = szPath.IndexOf('/', iScheme + 3);
-				szPath = iSlash >= 0 ? szPath.Substring(iSlash) : "/";
-			}
-
-			string szQuery = string.Empty;
-			int iQuestion = szPath.IndexOf('?');
-			if (iQuestion >= 0)
-			{
-				szQuery = szPath.Substring(iQuestion + 1);
-				szPath = szPath.Substring(0, iQuestion);
-			}
-
-			Dictionary<string, string> xDicField = new Dictionary<string, string>(StringComparer.Ordinal);
-			ParseFields(szQuery, xDicField);
-			if (aBody.Length > 0)
-			{
-				ParseFields(Encoding.UTF8.GetString(aBody), xDicField);
-			}
-
-			HandleRequest(cStream, szPath.ToLowerInvariant(), xDicField);
-		}
-		catch (IOException)
-		{
-		}
-		catch (SocketException)
-		{
-		}
-		finally
-		{
-			cClient.Close();
-		}
+		get { return new Uri(m_cApp.Urls.First()).Port; }
 	}
 
-	private void HandleRequest(Stream cStream, string szPath, Dictionary<string, string> xDicField)
+	public void Start()
 	{
-		if (szPath == "/appsupport/join.asp")
-		{
-			string szEmail = DecodeBase64(GetField(xDicField, "email"));
-			int iResult = m_cStore.Join(GetField(xDicField, "id"), GetField(xDicField, "pw"), szEmail);
-			SendMessage(cStream, "result=" + iResult + "\r\n");
-		}
-		else if (szPath == "/appsupport/login.asp")
-		{
-			int iPassKey;
-			int iResult = m_cStore.Login(GetField(xDicField, "id"), GetField(xDicField, "pw"), out iPassKey);
-			if (iResult == 1)
-			{
-				SendMessage(cStream, "result=1\r\n" +
-					"passkey=" + iPassKey + "\r\n" +
-					"gameserverip=" + GAME_SERVER_IP + "\r\n" +
-					"gameserverport=" + m_iGamePort + "\r\n");
-			}
-			else
-			{
-				SendMessage(cStream, "result=" + iResult + "\r\n");
-			}
-		}
-		else if (szPath == "/appsupport/findid.asp")
-		{
-			string szEmail = DecodeBase64(GetField(xDicField, "email"));
-			bool bFound = szEmail.Length > 0 && m_cStore.HasEmail(szEmail);
-			SendMessage(cStream, "result=" + (bFound ? "1" : "0") + "\r\n");
-		}
-		else if (szPath == "/appsupport/banner.asp")
-		{
-			SendResponse(cStream, "200 OK", "image/png", m_aBannerPng);
-		}
-		else
-		{
-			SendResponse(cStream, "404 Not Found", "text/plain", Encoding.ASCII.GetBytes("not found\r\n"));
-		}
+		m_cApp.Start();
 	}
 
-	private static void SendMessage(Stream cStream, string szLines)
+	public void Stop()
 	{
-		byte[] aBody = Encoding.UTF8.GetBytes(MESSAGE_HEADER + "\r\n" + szLines);
-		SendResponse(cStream, "200 OK", "text/html; charset=utf-8", aBody);
+		m_cApp.StopAsync().GetAwaiter().GetResult();
+		m_cApp.DisposeAsync().AsTask().GetAwaiter().GetResult();
 	}
 
-	private static void SendResponse(Stream cStream, string szStatus, string szContentType, byte[] aBody)
+	private IResult Join(Dictionary<string, string> xDicField)
 	{
-		string szHead = "HTTP/1.1 " + szStatus + "\r\n" +
-			"Content-Type: " + szContentType + "\r\n" +
-			"Content-Length: " + aBody.Length + "\r\n" +
-			"Connection: close\r\n" +
-			"\r\n";
-		byte[] aHead = Encoding.ASCII.GetBytes(szHead);
-		cStream.Write(aHead, 0, aHead.Length);
-		cStream.Write(aBody, 0, aBody.Length);
-		cStream.Flush();
+		string szEmail = DecodeBase64(GetField(xDicField, "email"));
+		int iResult = m_cStore.Join(GetField(xDicField, "id"), GetField(xDicField, "pw"), szEmail);
+		return Message("result=" + iResult + "\r\n");
 	}
 
-	// Reads the request line, the headers and a Content-Length body.
-	private static bool ReadRequest(Stream cStream, out string szMethod, out string szTarget, out Dictionary<string, string> xDicHeader, out byte[] aBody)
+	private IResult Login(Dictionary<string, string> xDicField)
 	{
-		szMethod = null;
-		szTarget = null;
-		xDicHeader = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-		aBody = new byte[0];
-
-		MemoryStream cHead = new MemoryStream();
-		byte[] aBuf = new byte[4096];
-		int iHeadEnd = -1;
-		while (iHeadEnd < 0)
+		int iPassKey;
+		int iResult = m_cStore.Login(GetField(xDicField, "id"), GetField(xDicField, "pw"), out iPassKey);
+		if (iResult != 1)
 		{
-			int iRead = cStream.Read(aBuf, 0, aBuf.Length);
-			if (iRead <= 0)
-			{
-				return false;
-			}
-			cHead.Write(aBuf, 0, iRead);
-			iHeadEnd = FindHeadEnd(cHead.GetBuffer(), (int)cHead.Length);
+			return Message("result=" + iResult + "\r\n");
 		}
-
-		byte[] aAll = cHead.ToArray();
-		string szHead = Encoding.Latin1.GetString(aAll, 0, iHeadEnd);
-		string[] aLines = szHead.Split(new string[] { "\r\n" }, StringSplitOptions.None);
-		string[] aRequest = aLines[0].Split(' ');
-		if (aRequest.Length < 2)
-		{
-			return false;
-		}
-		szMethod = aRequest[0];
-		szTarget = aRequest[1];
-
-		for (int iLine = 1; iLine < aLines.Length; iLine++)
-		{
-			int iColon = aLines[iLine].IndexOf(':');
-			if (iColon > 0)
-			{
-				xDicHeader[aLines[iLine].Substring(0, iColon).Trim()] = aLines[iLine].Substring(iColon + 1).Trim();
-			}
-		}
-
-		int iContentLength = 0;
-		string szLength;
-		if (xDicHeader.TryGetValue("Content-Length", out szLength))
-		{
-			int.TryParse(szLength, out iContentLength);
-		}
-
-		aBody = new byte[iContentLength];
-		int iHave = Math.Min(aAll.Length - (iHeadEnd + 4), iContentLength);
-		Array.Copy(aAll, iHeadEnd + 4, aBody, 0, iHave);
-		while (iHave < iContentLength)
-		{
-			int iRead = cStream.Read(aBody, iHave, iContentLength - iHave);
-			if (iRead <= 0)
-			{
-				return false;
-			}
-			iHave += iRead;
-		}
-		return true;
+		return Message("result=1\r\n" +
+			"passkey=" + iPassKey + "\r\n" +
+			"gameserverip=" + GAME_SERVER_IP + "\r\n" +
+			"gameserverport=" + m_iGamePort + "\r\n");
 	}
 
-	private static int FindHeadEnd(byte[] aData, int iLength)
+	private IResult FindId(Dictionary<string, string> xDicField)
 	{
-		for (int i = 0; i + 3 < iLength; i++)
-		{
-			if (aData[i] == '\r' && aData[i + 1] == '\n' && aData[i + 2] == '\r' && aData[i + 3] == '\n')
-			{
-				return i;
-			}
-		}
-		return -1;
+		string szEmail = DecodeBase64(GetField(xDicField, "email"));
+		bool bFound = szEmail.Length > 0 && m_cStore.HasEmail(szEmail);
+		return Message("result=" + (bFound ? "1" : "0") + "\r\n");
 	}
 
-	// application/x-www-form-urlencoded, also used for the GET query string.
-	private static void ParseFields(string szText, Dictionary<string, string> xDicField)
+	private static IResult Message(string szLines)
 	{
-		foreach (string szPair in szText.Split('&'))
+		return Results.Text(MESSAGE_HEADER + "\r\n" + szLines, "text/html; charset=utf-8");
+	}
+
+	// The query's fields, then a form body's over them; of a repeated field the last one.
+	private static async Task<Dictionary<string, string>> ReadFields(HttpRequest cRequest)
+	{
+		Dictionary<string, string> xDicField = new Dictionary<string, string>(StringComparer.Ordinal);
+		IEnumerable<KeyValuePair<string, StringValues>> xForm = cRequest.HasFormContentType ? await cRequest.ReadFormAsync() : Enumerable.Empty<KeyValuePair<string, StringValues>>();
+		foreach (KeyValuePair<string, StringValues> xPair in cRequest.Query.Concat(xForm))
 		{
-			if (szPair.Length == 0)
-			{
-				continue;
-			}
-			int iEqual = szPair.IndexOf('=');
-			string szKey = iEqual >= 0 ? szPair.Substring(0, iEqual) : szPair;
-			string szValue = iEqual >= 0 ? szPair.Substring(iEqual + 1) : string.Empty;
-			xDicField[WebUtility.UrlDecode(szKey)] = WebUtility.UrlDecode(szValue);
+			xDicField[xPair.Key] = xPair.Value.Count > 0 ? xPair.Value[xPair.Value.Count - 1] : string.Empty;
 		}
+		return xDicField;
 	}
 
 	private static string GetField(Dictionary<string, string> xDicField, string szKey)
@@ -251,55 +135,16 @@ internal class StandInSignInServer : StandInListener
 		}
 	}
 
-	// A 1x1 white grayscale PNG.
-	private static byte[] MakeBlankPng()
+	private class NoLifetime : IHostLifetime
 	{
-		MemoryStream cPng = new MemoryStream();
-		cPng.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A }, 0, 8);
-
-		// width 1, height 1, bit depth 8, colour type 0, compression 0, filter 0, interlace 0
-		WriteChunk(cPng, "IHDR", new byte[] { 0, 0, 0, 1, 0, 0, 0, 1, 8, 0, 0, 0, 0 });
-
-		MemoryStream cZ = new MemoryStream();
-		using (ZLibStream cZLib = new ZLibStream(cZ, CompressionLevel.Optimal, true))
+		public Task WaitForStartAsync(CancellationToken cToken)
 		{
-			cZLib.Write(new byte[] { 0, 0xFF }, 0, 2);		// filter none, one white pixel
+			return Task.CompletedTask;
 		}
-		WriteChunk(cPng, "IDAT", cZ.ToArray());
-		WriteChunk(cPng, "IEND", new byte[0]);
-		return cPng.ToArray();
-	}
 
-	private static void WriteChunk(Stream cStream, string szType, byte[] aData)
-	{
-		byte[] aTypeData = new byte[4 + aData.Length];
-		Encoding.ASCII.GetBytes(szType, 0, 4, aTypeData, 0);
-		Array.Copy(aData, 0, aTypeData, 4, aData.Length);
-
-		WriteUInt32BE(cStream, (uint)aData.Length);
-		cStream.Write(aTypeData, 0, aTypeData.Length);
-		WriteUInt32BE(cStream, Crc32(aTypeData));
-	}
-
-	private static void WriteUInt32BE(Stream cStream, uint iValue)
-	{
-		cStream.WriteByte((byte)(iValue >> 24));
-		cStream.WriteByte((byte)(iValue >> 16));
-		cStream.WriteByte((byte)(iValue >> 8));
-		cStream.WriteByte((byte)iValue);
-	}
-
-	private static uint Crc32(byte[] aData)
-	{
-		uint iCrc = 0xFFFFFFFF;
-		foreach (byte b in aData)
+		public Task StopAsync(CancellationToken cToken)
 		{
-			iCrc ^= b;
-			for (int iBit = 0; iBit < 8; iBit++)
-			{
-				iCrc = (iCrc & 1) != 0 ? (iCrc >> 1) ^ 0xEDB88320 : iCrc >> 1;
-			}
+			return Task.CompletedTask;
 		}
-		return iCrc ^ 0xFFFFFFFF;
 	}
 }
