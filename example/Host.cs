@@ -13,14 +13,19 @@ using UnityEngine;
 public class Host
 {
 	public readonly RuntimePlatform m_platform;
+	readonly bool m_bRealTime;
 	List<string> m_listShown = new List<string>();
 	int m_iEventsShown;
 	int m_iFingers;
 	bool m_bMouseHeld;
+	readonly System.Diagnostics.Stopwatch m_watch = System.Diagnostics.Stopwatch.StartNew();
+	double m_dFrameEnd;
 
-	public Host(RuntimePlatform platform)
+	/// <param name="bRealTime">Pace the frames at real time where a server is used (WindowsPlayer, WindowsWebPlayer).</param>
+	public Host(RuntimePlatform platform, bool bRealTime = false)
 	{
 		m_platform = platform;
+		m_bRealTime = bRealTime && (platform == RuntimePlatform.WindowsPlayer || platform == RuntimePlatform.WindowsWebPlayer);
 		FreshProcess();
 		EngineHost.Reset(platform);
 		EngineHost.SetScreen(640, 960);
@@ -65,11 +70,21 @@ public class Host
 		return Changes();
 	}
 
-	/// <summary>One frame; with a server or a web request under way the frames keep pace with real time.</summary>
+	/// <summary>
+	/// One frame. Paced at real time (the example's server mode), a frame ends no sooner than a
+	/// frame's time after the last one, so a `wait` gives the server that long to answer. Else (as
+	/// the tests run) a frame waits a millisecond while a server or a web request is in use.
+	/// </summary>
 	public void Step()
 	{
 		EngineHost.Frame();
-		if (EngineHost.PendingRequests > 0 || m_platform == RuntimePlatform.WindowsPlayer || m_platform == RuntimePlatform.WindowsWebPlayer)
+		if (m_bRealTime)
+		{
+			double dNow = m_watch.Elapsed.TotalSeconds;
+			m_dFrameEnd = Math.Max(m_dFrameEnd + EngineHost.FrameTime, dNow);
+			Thread.Sleep(TimeSpan.FromSeconds(m_dFrameEnd - dNow));
+		}
+		else if (EngineHost.PendingRequests > 0 || m_platform == RuntimePlatform.WindowsPlayer || m_platform == RuntimePlatform.WindowsWebPlayer)
 			Thread.Sleep(1);
 	}
 
@@ -317,13 +332,13 @@ public class Host
 
 	// ---------------- what the screen shows ----------------
 
-	/// <summary>The level, active texts, GUI controls and the server message now on screen.</summary>
+	/// <summary>The level, active buttons (named with "_" or built as one), texts, GUI controls and the server message now on screen.</summary>
 	public List<string> Screenshot()
 	{
 		List<string> list = new List<string>();
 		list.Add("level " + EngineHost.LoadedLevel);
 		foreach (Collider c in EngineHost.SceneComponents<Collider>())
-			if (c.gameObject.active && c.name.StartsWith("_"))
+			if (c.gameObject.active && (c.name.StartsWith("_") || (c.GetComponent<PlaneUI>() != null && c.GetComponent<PlaneUI>().m_bThisIsButton)))
 				list.Add("button " + c.name);
 		foreach (TextMesh text in EngineHost.SceneComponents<TextMesh>())
 			if (text.gameObject.active && text.text.Length > 0)

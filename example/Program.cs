@@ -17,7 +17,7 @@ static class Program
 			if (args[i] == "--platform")
 				platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1], true);
 
-		Host host = new Host(platform);
+		Host host = new Host(platform, true);
 		EngineHost.LoadPrefs(PREFS_FILE);
 		Console.WriteLine("platform " + platform + "; commands: click NAME, down NAME, move DX DY, up, key KEY, hold KEY, release KEY, touch NAME, lift, gui LABEL, type TEXT, wait SECONDS, page METHOD VALUE, show, quit");
 		Console.Write(host.Start());

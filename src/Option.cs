@@ -16,7 +16,7 @@ public class Option : MonoBehaviour
 	public AudioClip[] m_OptionSound;
 
 	private ServerClient netWork;
-	int m_iDownIndex;
+	int m_iDownIndex = -1;
 	int m_iLanguage;
 
 	GameObject m_gObjMainCamera;

@@ -13,6 +13,8 @@ public class OptionsGuideTests
 		GameInfo.g_fVolumeEffect = 0.5f;
 		GameInfo.g_iLanguage = 1;
 		host.Do("click _BtOption");
+		Assert.DoesNotContain("sound option_preview", host.Do("click _BtCancel"));
+		host.Do("click _BtOption");
 
 		Assert.Equal(158, GameObject.Find("_BtSoundMusic").transform.position.x, 2);
 		Assert.Equal(0, GameObject.Find("_BtSoundEffect").transform.position.x, 2);

@@ -183,7 +183,7 @@ public class PlayTests
 		Host host = Run.ToMenu(RuntimePlatform.WindowsEditor);
 		MainCamera main = StartSong(host, 0);
 		host.Do("wait 1");
-		host.Do("click Bt_Pause");
+		Assert.Contains("button UI_BtResume", host.Do("click Bt_Pause"));
 		Assert.True(main.m_bPause);
 		Assert.Equal(0, main.GetSoundPlayTime());
 		Assert.NotNull(GameObject.Find("UI_BtResume"));
