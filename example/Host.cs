@@ -25,7 +25,7 @@ public class Host
 	public Host(RuntimePlatform platform, bool bRealTime = false)
 	{
 		m_platform = platform;
-		m_bRealTime = bRealTime && (platform == RuntimePlatform.WindowsPlayer || platform == RuntimePlatform.WindowsWebPlayer);
+		m_bRealTime = bRealTime;
 		FreshProcess();
 		EngineHost.Reset(platform);
 		EngineHost.SetScreen(640, 960);
@@ -57,6 +57,12 @@ public class Host
 		method.Invoke(null, null);
 	}
 
+	/// <summary>A game server is used (WindowsPlayer, WindowsWebPlayer).</summary>
+	bool UsesServer
+	{
+		get { return m_platform == RuntimePlatform.WindowsPlayer || m_platform == RuntimePlatform.WindowsWebPlayer; }
+	}
+
 	/// <summary>The first scene: the login scene where a server is used, else the web login that goes on locally.</summary>
 	public string FirstLevel
 	{
@@ -78,13 +84,13 @@ public class Host
 	public void Step()
 	{
 		EngineHost.Frame();
-		if (m_bRealTime)
+		if (m_bRealTime && UsesServer)
 		{
 			double dNow = m_watch.Elapsed.TotalSeconds;
 			m_dFrameEnd = Math.Max(m_dFrameEnd + EngineHost.FrameTime, dNow);
 			Thread.Sleep(TimeSpan.FromSeconds(m_dFrameEnd - dNow));
 		}
-		else if (EngineHost.PendingRequests > 0 || m_platform == RuntimePlatform.WindowsPlayer || m_platform == RuntimePlatform.WindowsWebPlayer)
+		else if (EngineHost.PendingRequests > 0 || UsesServer)
 			Thread.Sleep(1);
 	}
 
@@ -338,8 +344,11 @@ public class Host
 		List<string> list = new List<string>();
 		list.Add("level " + EngineHost.LoadedLevel);
 		foreach (Collider c in EngineHost.SceneComponents<Collider>())
-			if (c.gameObject.active && (c.name.StartsWith("_") || (c.GetComponent<PlaneUI>() != null && c.GetComponent<PlaneUI>().m_bThisIsButton)))
+		{
+			PlaneUI plane = c.GetComponent<PlaneUI>();
+			if (c.gameObject.active && (c.name.StartsWith("_") || (plane != null && plane.m_bThisIsButton)))
 				list.Add("button " + c.name);
+		}
 		foreach (TextMesh text in EngineHost.SceneComponents<TextMesh>())
 			if (text.gameObject.active && text.text.Length > 0)
 				list.Add("text " + text.name + ": " + text.text);
