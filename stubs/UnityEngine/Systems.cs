@@ -224,7 +224,7 @@ namespace UnityEngine
 		public void AddField(string szName, int iValue) { AddField(szName, iValue.ToString()); }
 	}
 
-	/// <summary>A real HTTP GET, or a POST of the form's fields, in the background. It honours http_proxy.</summary>
+	/// <summary>A real HTTP GET, or a POST of the form's fields, in the background. It honours the http_proxy set when it is made.</summary>
 	public class WWW
 	{
 		volatile bool m_bDone;
@@ -239,15 +239,15 @@ namespace UnityEngine
 		{
 			EngineHost.Record("request " + szUrl);
 			System.Threading.Interlocked.Increment(ref EngineHost.s_iPendingRequests);
-			Task.Run(() => Fetch(szUrl, form));
+			string szProxy = Environment.GetEnvironmentVariable("http_proxy");
+			Task.Run(() => Fetch(szUrl, form, szProxy));
 		}
 
-		async Task Fetch(string szUrl, WWWForm form)
+		async Task Fetch(string szUrl, WWWForm form, string szProxy)
 		{
 			try
 			{
 				HttpClientHandler handler = new HttpClientHandler();
-				string szProxy = Environment.GetEnvironmentVariable("http_proxy");
 				handler.UseProxy = !string.IsNullOrEmpty(szProxy);
 				if (handler.UseProxy)
 					handler.Proxy = new WebProxy(szProxy);
