@@ -281,6 +281,7 @@ public class EnglishPlane : MonoBehaviour
 						
 					m_gObjPlaneArray[i].renderer.material.mainTexture = m_tex[0];
 					m_gObjPlaneArray[i].renderer.material.mainTextureOffset = m_vTexOffset;
+					m_gObjPlaneArray[i].renderer.material.color = m_vDefaultColor;
 					// Letters are centred on the root. Example: 3 letters with gap times scale of
 					// 1 sit at x = -1, 0, 1, and z rises by 1 per letter.
 					m_gObjPlaneArray[i].transform.position = 

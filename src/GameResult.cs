@@ -49,7 +49,7 @@ public class GameResult : MonoBehaviour
 	}
 	
 	// 아마도 처음로딩에서는 mainCam이 없을, 한순간이만 있어서 AWake로 처리 안했다..
-	void OnEmable()
+	void OnEnable()
 	{
 		if(mainCam == null)
 		{

@@ -129,10 +129,11 @@ public class ImgNumManagement : MonoBehaviour {
 				m_fMovePower -= Time.deltaTime * m_fMovePowerMinus * 0.1f;
 				
 				// Hiding resets the pop and drift so the next value update starts the animation
-				// fresh.
+				// fresh. Only what is under this object hides, so Update still sees a new value.
 				if(m_fCurViewTime < 0.0f)
 				{
-					gameObject.SetActiveRecursively(false);
+					foreach(Transform child in transform)
+						child.gameObject.SetActiveRecursively(false);
 					m_vScaleTransValue = new Vector3(5.0f, 5.0f, 5.0f);
 					m_fMovePower	= 2.0f;
 				}

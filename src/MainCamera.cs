@@ -1759,9 +1759,9 @@ public class MainCamera : MonoBehaviour
 				//Ended, Cancel
 				if (touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled)
 				{
-					// A fingerId above 2 ends input handling for this frame.
+					// A fingerId above 2 is not tracked.
 					if (touch.fingerId > 2)
-						return;
+						continue;
 
 					m_bMouseDown[touch.fingerId] = true;
 					m_Touch[touch.fingerId] = touch;
@@ -1933,7 +1933,7 @@ public class MainCamera : MonoBehaviour
 	
 	/// <summary>
 	/// Reads the Index, Word and Mean tags. Each Index moves to the next slot, with iCount starting
-	/// at -1, and m_iMaxWordCount ends up as the last slot number, capped at 100. Word sounds load
+	/// at -1, and m_iMaxWordCount ends up as the number of words, capped at 100. Word sounds load
 	/// from _WordSound under the word's own text.
 	/// </summary>
 	private void SetWordList()
@@ -1953,7 +1953,7 @@ public class MainCamera : MonoBehaviour
 					if (m_cXml.GetTagName()=="Index")
 					{
 						iCount++;
-						m_iMaxWordCount = iCount;
+						m_iMaxWordCount = iCount + 1;
 						if (m_iMaxWordCount > 100)
 							m_iMaxWordCount = 100;
 

@@ -136,12 +136,12 @@ public class PlayListCamera : MonoBehaviour
         m_gObjTextWordsetName = GameObject.Find("WordsetName");
         m_gObjTextWordsetName.GetComponent<TextMesh>().text = m_szWordsetName[GameInfo.g_iWordIndex];
 
-        // Track length for the stage list: each block is about 190 units tall and 613 is the
-        // visible span, so with 10 stages the list can travel 1900 - 613 = 1287 units. With 3
+        // Track length for the stage list: blocks are 188 units apart and 613 is the
+        // visible span, so with 10 stages the list can travel 1880 - 613 = 1267 units. With 3
         // stages or fewer this is zero or negative and the list is never moved.
-        m_fMoveLength = (m_iStageCount * 190) - 613;
+        m_fMoveLength = (m_iStageCount * 188) - 613;
         // Converts scroll-bar travel into list travel, because the bar also moves over 613 units
-        // (260 down to -353). With 10 stages, 1287 / 613 ≈ 2.1 list units per bar unit.
+        // (260 down to -353). With 10 stages, 1267 / 613 ≈ 2.1 list units per bar unit.
         m_fMoveRateY = m_fMoveLength / 613;	// 493,35714 Mouse Value
 
         SetGameLevel(0);
@@ -165,9 +165,8 @@ public class PlayListCamera : MonoBehaviour
             {
                 int iIndex = GameInfo.g_xListSong[i].GetIndex();
                 int iScore = GameInfo.g_xListSong[i].GetScore();
-                // Server entries with an index beyond the stage table stop the loop. Any entries
-                // after that one are not applied either.
-                if (iIndex >= m_szStageBuy.Length) break;
+                // Server entries with an index beyond the stage table are skipped.
+                if (iIndex >= m_szStageBuy.Length) continue;
                 m_szStageBuy[iIndex] = "1";
                 GameInfo.g_iScoreArray[iIndex] = iScore;
             }

@@ -28,8 +28,9 @@ public class Popup : MonoBehaviour {
 	
 	void OnEnable()
 	{
-		// Resetting on enable clears any lock left from a previous purchase request.
+		// Resetting on enable clears any lock or press left from a previous purchase request.
 		m_bWaitServer = false;
+		m_szMenuName = string.Empty;
 		if(netWork == null)
 		{
 			netWork = GameObject.Find("ServerClient").GetComponent<ServerClient>();
@@ -94,6 +95,7 @@ public class Popup : MonoBehaviour {
 		{
 			// Raycasts go through this popup's own camera, so only its buttons are hit.
 			Ray finger = camera.ScreenPointToRay(Input.mousePosition);				
+			m_szMenuName = string.Empty;
 			
 			if ( Physics.Raycast(finger, out sHit, 5500) ) 
 			{				

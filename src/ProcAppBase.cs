@@ -201,8 +201,8 @@ public class ProcAppBase : MonoBehaviour {
 
         try
         {
-            // The texture is only taken once the request has finished.
-            if (bannerWeb.isDone)
+            // The texture is only taken once the request has finished without an error.
+            if (bannerWeb.isDone && bannerWeb.error == null)
             {
                 bannerTexture = bannerWeb.texture;
             }

@@ -48,6 +48,9 @@ public class ProcAppLogin : ProcAppBase
 	
 	public string userid = string.Empty;
 	public string password = string.Empty;
+	// The hash that the last login sent, which Remember PW keeps in place of the password; a loaded
+	// one stands in the password field and is sent as it is.
+	string passwordHash = string.Empty;
 	
 	public ProcAppJoin appJoin;
 	public ProcAppFindId appFindId;
@@ -161,7 +164,11 @@ public class ProcAppLogin : ProcAppBase
 		
 		WWWForm webForm = new WWWForm();
 		webForm.AddField("id", userid);
-		webForm.AddField("pw", MD5Hash(password));
+		if(password.Length == 0 || !password.Equals(passwordHash))
+		{
+			passwordHash = MD5Hash(password);
+		}
+		webForm.AddField("pw", passwordHash);
 		webForm.AddField("gamecode", 158);
 		webForm.AddField("secure", "1");
 				
@@ -216,7 +223,7 @@ public class ProcAppLogin : ProcAppBase
 		
 		if(savePw)
 		{
-			PlayerPrefs.SetString(keyPassword, password);
+			PlayerPrefs.SetString(keyPassword, passwordHash);
 		}
 		else
 		{
@@ -231,7 +238,7 @@ public class ProcAppLogin : ProcAppBase
 		
 		if(savePw)
 		{
-			password = PlayerPrefs.GetString(keyPassword);
+			password = passwordHash = PlayerPrefs.GetString(keyPassword);
 		}
 		else
 		{

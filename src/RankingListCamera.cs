@@ -69,10 +69,10 @@ public class RankingListCamera : MonoBehaviour {
 		
 		CheckServerInfo ();
 		
-		// Rows are 190 units apart and the visible window is 613 tall, so 20 stages give
-		// 20*190-613 = 3187 units of hidden list; zero or less means the list fits and never
+		// Rows are 188 units apart and the visible window is 613 tall, so 20 stages give
+		// 20*188-613 = 3147 units of hidden list; zero or less means the list fits and never
 		// moves.
-		m_fMoveLength = m_iStageCount * 190f - 613f;
+		m_fMoveLength = m_iStageCount * 188f - 613f;
 		
 		// Maps scroll-button travel to list travel; the button's range 260 to -353 is also 613
 		// units, so moving it end to end scrolls the whole hidden length.
@@ -89,7 +89,7 @@ public class RankingListCamera : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Marks owned songs and copies their scores; song indexes past the stage count stop the loop
+	/// Marks owned songs and copies their scores; song indexes past the stage count are skipped
 	/// rather than index out of range.
 	/// </summary>
 	void CheckServerInfo () {
@@ -98,7 +98,7 @@ public class RankingListCamera : MonoBehaviour {
 			for ( int i = 0 ; i < GameInfo.g_xListSong.Count ; i ++){
 				int song_index = GameInfo.g_xListSong[i].GetIndex();
 				int song_score = GameInfo.g_xListSong[i].GetScore();
-				if(song_index >= m_szStageBuy.Length) break;
+				if(song_index >= m_szStageBuy.Length) continue;
 				m_szStageBuy[song_index] = "1";
 				GameInfo.g_iScoreArray[song_index] = song_score;
 			}
@@ -363,9 +363,11 @@ public class RankingListCamera : MonoBehaviour {
 	
 	/// <summary>
 	/// Entry 0 holds the player's own rank and score; entries from 1 up to Count form the listed
-	/// ranking, with the name taken from lang.
+	/// ranking, with the name taken from lang. A failed request brings no list: WaitForRanking then
+	/// shows its notice.
 	/// </summary>
 	public void OnRankingList( bool isError, int Count, int[] rank, string[] uid, string[] lang , int[] Score, string[] data, float[] fPercent ){
+		if(isError) return;
 		GameInfo.g_iMyRanking	= rank[0];
 		GameInfo.g_iRankMyHighScore = Score[0];
 		GameInfo.g_xRankList = new System.Collections.Generic.List<RankList>();

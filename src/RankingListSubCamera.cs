@@ -76,11 +76,11 @@ public class RankingListSubCamera : MonoBehaviour {
 		
 		GameObject.Find ("MainUserId").renderer.material = m_MatTextColorId;		
 		
-		// Fixed hidden length for ten rows; with the 613-unit window the list moves 787/613, about
-		// 1.28 units per unit of button travel.
+		// Fixed hidden length for ten rows; over the button's 356-unit track (55 to -301) the list
+		// moves 787/356, about 2.21 units per unit of button travel.
 		m_fMoveLength = 787f;
 		
-		m_fMoveRateY = m_fMoveLength / 613f;
+		m_fMoveRateY = m_fMoveLength / 356f;
 		
 		yield return 10;
 		

@@ -96,7 +96,7 @@ public class RubyShopCamera : MonoBehaviour
 	{
 		CheckServerInfo ();
 
-		m_fMoveLength = m_iWordSetCount*190f - 613f;
+		m_fMoveLength = m_iWordSetCount*188f - 613f;
 		m_fMoveRateY = m_fMoveLength/613f;
 		SetWordSetBlock ();
 

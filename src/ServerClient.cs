@@ -493,6 +493,7 @@ public class ServerClient : MonoBehaviour {
                 if (restSize > 0)
                 {
                     byte[] rest = new byte[restSize];
+                    buffer.Seek(headerSize + size, SeekOrigin.Begin);
                     buffer.Read(rest, 0, restSize);
                     _readBuffer = new MemoryStream();
                     _readBuffer.Write(rest, 0, restSize);
@@ -502,6 +503,10 @@ public class ServerClient : MonoBehaviour {
                     _readBuffer = new MemoryStream();
                 }
             }
+        }
+        else
+        {
+            _readBuffer = new MemoryStream();
         }
     }
 
@@ -792,6 +797,7 @@ public class ServerClient : MonoBehaviour {
 
         if (bResult == false)
         {
+            ShowSocketDisconnection();
         }
 
         m_fSendDummyTimer = m_fSendDummyDefault;
@@ -820,6 +826,7 @@ public class ServerClient : MonoBehaviour {
 
         if (bResult == false)
         {
+            ShowSocketDisconnection();
         }
 
         m_fSendDummyTimer = m_fSendDummyDefault;
@@ -841,6 +848,7 @@ public class ServerClient : MonoBehaviour {
 
         if (bResult == false)
         {
+            ShowSocketDisconnection();
         }
 
         m_fSendDummyTimer = m_fSendDummyDefault;
@@ -869,6 +877,7 @@ public class ServerClient : MonoBehaviour {
 
         if (bResult == false)
         {
+            ShowSocketDisconnection();
         }
 
         m_fSendDummyTimer = m_fSendDummyDefault;
@@ -893,6 +902,7 @@ public class ServerClient : MonoBehaviour {
 
         if (bResult == false)
         {
+            ShowSocketDisconnection();
         }
 
         m_fSendDummyTimer = m_fSendDummyDefault;
@@ -915,6 +925,7 @@ public class ServerClient : MonoBehaviour {
 
         if (bResult == false)
         {
+            ShowSocketDisconnection();
         }
 
         m_fSendDummyTimer = m_fSendDummyDefault;
@@ -941,6 +952,7 @@ public class ServerClient : MonoBehaviour {
                 {
                     Application.LoadLevel("_MenuScene Login");
 
+                    _socket.Close();
                     Destroy(m_gObjServerInfo.gameObject);
                     Destroy(m_gObjLoading.gameObject);
                     Destroy(m_gObjSoundPlayer.gameObject);

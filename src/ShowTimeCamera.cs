@@ -50,7 +50,7 @@ public class ShowTimeCamera : MonoBehaviour
 			if ( Touch.phase != TouchPhase.Ended && Touch.phase != TouchPhase.Canceled )
 			{
 				if ( Touch.fingerId > m_iMaxTouchCount - 1 )
-					return;
+					continue;
 				
 				m_bCurMouseDown[Touch.fingerId] = true;
 				m_Touch[Touch.fingerId] = Touch;

@@ -110,10 +110,10 @@ public class WordSetCamera : MonoBehaviour {
 			CheckServerInfo();
 		}
 		
-		// The scroll bar travels 613 units, from 260 down to -353, and each block is counted as
-		// 190. With 5 sets: 950-613=337, rate 337/613≈0.55. With 3 or fewer the length is zero or
+		// The scroll bar travels 613 units, from 260 down to -353, and blocks are 188 apart. With
+		// 5 sets: 940-613=327, rate 327/613≈0.53. With 3 or fewer the length is zero or
 		// below and the list never moves.
-		m_fMoveLength = m_iWordSetCount * 190 - 613;
+		m_fMoveLength = m_iWordSetCount * 188 - 613;
 		m_fMoveRateY = m_fMoveLength/613.0f;
 		SetWordSetBlock();
 		

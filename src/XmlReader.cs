@@ -66,8 +66,10 @@ public class XmlReader : MonoBehaviour {
 		
 		if(m_bIsOpeningTag)
 		{
-			// If no "<" follows an opening tag, localIndex is -1 and Substring throws.
+			// If no "<" follows an opening tag, the content runs to the end of the string.
 			int localIndex = m_xmlString.IndexOf("<", m_iIndex);
+			if (localIndex == -1)
+				localIndex = m_xmlString.Length;
 			
 			m_szContent= m_xmlString.Substring(m_iIndex + 1, localIndex - m_iIndex - 1);
 			m_szContent = m_szContent.Trim();

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -84,6 +86,9 @@ public class PlayTests
 			}
 			else
 				host.Do("key " + s_szKey[s_iLane[i]]);
+			// the combo number, hidden since its view time ran out, shows the new combo
+			if (i == 2)
+				Assert.Contains(EngineHost.SceneComponents<ImgNumManagement>().Find(n => n.m_iInfoIndex == 2).GetComponentsInChildren<SetImageNum>(), d => d.gameObject.active && d.name == "1");
 			if (i == 1 + szWord.Length)
 			{
 				Assert.Equal(96 + 3, main.g_iLife);
@@ -117,6 +122,51 @@ public class PlayTests
 
 		host.Do("click ResultBtPlayList");
 		Assert.Contains("loading level _PlayList", EngineHost.Events);
+	}
+
+	[Fact]
+	public void ARoundOfWavesGivesEveryWordOfTheListOnce()
+	{
+		Host host = Run.ToMenu(RuntimePlatform.WindowsEditor);
+		MainCamera main = StartSong(host, 0);
+		TextMesh mean = EngineHost.SceneComponents<TextMesh>().Find(t => t.name == "MeanText");
+		MethodInfo nextWave = typeof(MainCamera).GetMethod("NextWave", BindingFlags.NonPublic | BindingFlags.Instance);
+		List<string> listMean = new List<string>();
+		for (int i = 0; i < 7; i++)
+		{
+			listMean.Add(mean.text);
+			nextWave.Invoke(main, new object[] { true });
+		}
+		// RhythmWord_0_0 holds six words; the seventh wave starts the round again
+		Assert.Equal(new[] { "개", "고양이", "나무", "우유", "책", "해" }, listMean.GetRange(0, 6).OrderBy(m => m));
+		Assert.Equal(listMean[0], listMean[6]);
+	}
+
+	[Fact]
+	public void AFingerBeyondTheThirdDoesNotKeepALiftedFingersLaneFromReactingAgain()
+	{
+		Host host = Run.ToMenu();
+		StartSong(host, 0);
+		Vector3 vLane;
+		Assert.True(Host.ScreenPointOf(GameObject.Find("BaseBtLeft"), out vLane));
+		Touch finger = new Touch { fingerId = 0, position = vLane, phase = TouchPhase.Began };
+		Touch fourth = new Touch { fingerId = 3, position = new Vector2(1, 1), phase = TouchPhase.Began };
+		EngineHost.SetTouches(finger);
+		host.Step();
+		Assert.Null(GameObject.Find("BaseBtLeft"));
+		finger.phase = TouchPhase.Ended;
+		EngineHost.SetTouches(finger, fourth);
+		host.Step();
+		fourth.phase = TouchPhase.Ended;
+		EngineHost.SetTouches(fourth);
+		host.Step();
+		EngineHost.SetTouches();
+		host.Do("wait 0.5");
+
+		finger.phase = TouchPhase.Began;
+		EngineHost.SetTouches(finger);
+		host.Step();
+		Assert.Null(GameObject.Find("BaseBtLeft"));
 	}
 
 	[Fact]
@@ -240,6 +290,29 @@ public class PlayTests
 		Assert.Equal(main.g_iScore, GameInfo.g_xListSong[0].GetScore());
 		Assert.Equal(10, GameInfo.g_xListSong[0].GetTotalRcvCoin());
 		Assert.Equal(10, GameInfo.g_xUserInfo.GetCoin());
+	}
+
+	[Fact]
+	public void OnTheWebPlayerTheLaneWordsJudgedAndFadedShowAgainWithTheNextTry()
+	{
+		Host host = ServerSessionTests.EnterFromPage("player10", Run.SignUpAndLogIn("player10"));
+		GameInfo.g_iGameLevel = 0;
+		GameInfo.g_szTitle = "Morning Beat";
+		GameInfo.g_szWordsetName = "Basic Words";
+		GameInfo.g_iReturnCoin = 10;
+		GameObject.Find("ServerClient").GetComponent<ServerClient>().RequestUserData("_InGame");
+		MainCamera main = WaitForMusic(host);
+		for (int i = 0; i < 10; i++)
+		{
+			WaitForBlock(host, i);
+			host.Do("click BaseBt" + s_szLane[s_iLane[i]]);
+			// a word not fading (no judgement shown) stands at full opacity
+			foreach (EnglishPlane plane in EngineHost.SceneComponents<EnglishPlane>())
+				foreach (Transform letter in plane.transform)
+					if (letter.gameObject.active && plane.m_fVisibleTimer == 0)
+						Assert.Equal(1f, letter.renderer.material.color.a);
+		}
+		Assert.Equal(10, main.g_iPerfect);
 	}
 
 	[Theory]

@@ -71,6 +71,12 @@ public class RankingTests
 		host.Do("wait 0.5");
 		Assert.Equal("_RankinglistSub", EngineHost.LoadedLevel);
 		Assert.Empty(Rows());
+		// the scroll button dragged from the top to the bottom of its track shows the whole list
+		host.Do("down _ScrollBt");
+		host.Do("move 0 -600");
+		host.Do("wait 0.5");
+		host.Do("up");
+		Assert.Equal(787f, GameObject.Find("RankinglistParent").transform.position.y, 2);
 		host.Do("click _BtBack");
 		host.Do("wait 0.5");
 		Assert.Equal("_Rankinglist", EngineHost.LoadedLevel);
@@ -113,6 +119,8 @@ public class RankingTests
 		AppRankingSystem rank = GameObject.Find("MainCamera").GetComponent<AppRankingSystem>();
 		rank.enabled = false;
 		host.Do("click 0");
+		// a failed request brings no list: nothing loads, and the notice still comes
+		GameObject.Find("MainCamera").GetComponent<RankingListCamera>().OnRankingList(true, 0, new int[0], new string[0], new string[0], new int[0], new string[0], new float[0]);
 		host.Do("wait 9.8");
 		Assert.Null(GameObject.Find("14"));
 

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -6,7 +9,7 @@ using Xunit;
 public class ServerSessionTests
 {
 	/// <summary>The web player's start, with the page sending the account to WebContent.</summary>
-	static Host EnterFromPage(string szId, string szKey)
+	internal static Host EnterFromPage(string szId, string szKey)
 	{
 		Host host = Run.Start(RuntimePlatform.WindowsWebPlayer);
 		host.Do("page SetGameServer 127.0.0.1");
@@ -40,11 +43,22 @@ public class ServerSessionTests
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("VolumeMusic"));
 		Assert.Equal(1, PlayerPrefs.GetInt("LanguageIndex"));
 		Assert.Equal("session01", PlayerPrefs.GetString("BLMemberUserID"));
-		Assert.Equal("secret1", PlayerPrefs.GetString("BLMemberPassword"));
+		// the remembered password is kept as the hash the login sends, and a later run logs in with it
+		string szSaved = PlayerPrefs.GetString("BLMemberPassword");
+		Assert.Equal(ProcAppBase.MD5Hash("secret1"), szSaved);
 		ServerClient server = GameObject.Find("ServerClient").GetComponent<ServerClient>();
 		Assert.True(server.m_bServer);
 		Assert.True(server.audio.isPlaying);
 		Assert.Equal("menu_bgm", server.audio.clip.name);
+
+		host = new Host(RuntimePlatform.WindowsPlayer);
+		PlayerPrefs.SetInt("BLMemberSavePw", 1);
+		PlayerPrefs.SetString("BLMemberUserID", "session01");
+		PlayerPrefs.SetString("BLMemberPassword", szSaved);
+		host.Start();
+		host.Do("gui Login");
+		host.Do("wait 0.1");
+		Assert.Contains("loading level _WebLogin", EngineHost.Events);
 	}
 
 	[Fact]
@@ -100,7 +114,52 @@ public class ServerSessionTests
 		Assert.Empty(EngineHost.SceneComponents<SoundPlayer>());
 		// the login screen restores the saved account
 		Assert.Contains(EngineHost.Drawn, r => r.m_szKind == "field" && r.m_szText == "session04");
-		Assert.Contains(EngineHost.Drawn, r => r.m_szKind == "field" && r.m_szText == "*******");
+		Assert.Contains(EngineHost.Drawn, r => r.m_szKind == "field" && r.m_szText == new string('*', 32));
 		Assert.Contains(EngineHost.Drawn, r => r.m_szKind == "toggle on");
+	}
+
+	/// <summary>A message as the game server frames it: identifier, command, payload size, payload.</summary>
+	static byte[] Message(short iCmd, params byte[] payload)
+	{
+		MemoryStream stream = new MemoryStream();
+		stream.Write(BitConverter.GetBytes(ServerClient.headerIdentify), 0, 4);
+		stream.Write(BitConverter.GetBytes(iCmd), 0, 2);
+		stream.Write(BitConverter.GetBytes((short)payload.Length), 0, 2);
+		stream.Write(payload, 0, payload.Length);
+		return stream.ToArray();
+	}
+
+	[Fact]
+	public void BytesThatStartNoMessageAndAnUnknownCommandAreSkippedAndTheLoginAfterThemIsRead()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		try
+		{
+			Host host = new Host(RuntimePlatform.WindowsPlayer);
+			GameInfo.g_szUserId = "session05";
+			GameInfo.g_szUserKey = "1";
+			GameInfo.g_szServerIp = "127.0.0.1";
+			GameInfo.g_szPortNumber = ((IPEndPoint)listener.LocalEndpoint).Port.ToString();
+			Application.LoadLevel("_WebLogin");
+			host.Do("wait 0.5");
+			using (TcpClient peer = listener.AcceptTcpClient())
+			{
+				NetworkStream stream = peer.GetStream();
+				stream.Write(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
+				host.Do("wait 0.5");
+				byte[] unknown = Message(99, 9, 9, 9, 9), login = Message(2, 0);
+				byte[] both = new byte[unknown.Length + login.Length];
+				unknown.CopyTo(both, 0);
+				login.CopyTo(both, unknown.Length);
+				stream.Write(both);
+				host.Do("wait 0.5");
+				Assert.Equal("_GameStart", EngineHost.LoadedLevel);
+			}
+		}
+		finally
+		{
+			listener.Stop();
+		}
 	}
 }

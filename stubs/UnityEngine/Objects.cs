@@ -228,8 +228,8 @@ namespace UnityEngine
 		public WaitForSeconds(float fSeconds) { m_fSeconds = fSeconds; }
 	}
 
-	/// <summary>World position follows the parent by a kept offset; rotations are kept, never applied.</summary>
-	public sealed class Transform : Component
+	/// <summary>World position follows the parent by a kept offset; rotations are kept, never applied. Enumerates its direct children.</summary>
+	public sealed class Transform : Component, IEnumerable
 	{
 		internal Vector3 m_vLocalPosition;
 		internal Transform m_parent;
@@ -262,6 +262,8 @@ namespace UnityEngine
 		{
 			position = position + vMove;
 		}
+
+		public IEnumerator GetEnumerator() { return m_listChild.ToArray().GetEnumerator(); }
 
 		/// <summary>A direct child with this name, active or not.</summary>
 		public Transform FindChild(string szName)
