@@ -31,6 +31,17 @@ public class PlayTests
 		return WaitForMusic(host);
 	}
 
+	/// <summary>Song 0 at level 0 asked of the game server, as the song list asks it, then waits out the countdown.</summary>
+	static MainCamera StartServerSong(Host host)
+	{
+		GameInfo.g_iGameLevel = 0;
+		GameInfo.g_szTitle = "Morning Beat";
+		GameInfo.g_szWordsetName = "Basic Words";
+		GameInfo.g_iReturnCoin = 10;
+		GameObject.Find("ServerClient").GetComponent<ServerClient>().RequestUserData("_InGame");
+		return WaitForMusic(host);
+	}
+
 	static MainCamera WaitForMusic(Host host)
 	{
 		while (EngineHost.LoadedLevel != "_InGame")
@@ -265,13 +276,7 @@ public class PlayTests
 	public void DesktopPlayerClicksTheLanesAndTheServerKeepsTheResult()
 	{
 		Host host = Run.ServerSession("player09");
-		ServerClient server = GameObject.Find("ServerClient").GetComponent<ServerClient>();
-		GameInfo.g_iGameLevel = 0;
-		GameInfo.g_szTitle = "Morning Beat";
-		GameInfo.g_szWordsetName = "Basic Words";
-		GameInfo.g_iReturnCoin = 10;
-		server.RequestUserData("_InGame");
-		MainCamera main = WaitForMusic(host);
+		MainCamera main = StartServerSong(host);
 
 		for (int i = 0; i < s_fStart.Length; i++)
 		{
@@ -284,7 +289,7 @@ public class PlayTests
 
 		// What the server now holds, as the song list reads it.
 		GameInfo.g_xListSong = null;
-		server.RequestUserData("_Check");
+		GameObject.Find("ServerClient").GetComponent<ServerClient>().RequestUserData("_Check");
 		while (GameInfo.g_xListSong == null)
 			host.Step();
 		Assert.Equal(main.g_iScore, GameInfo.g_xListSong[0].GetScore());
@@ -296,12 +301,7 @@ public class PlayTests
 	public void OnTheWebPlayerTheLaneWordsJudgedAndFadedShowAgainWithTheNextTry()
 	{
 		Host host = ServerSessionTests.EnterFromPage("player10", Run.SignUpAndLogIn("player10"));
-		GameInfo.g_iGameLevel = 0;
-		GameInfo.g_szTitle = "Morning Beat";
-		GameInfo.g_szWordsetName = "Basic Words";
-		GameInfo.g_iReturnCoin = 10;
-		GameObject.Find("ServerClient").GetComponent<ServerClient>().RequestUserData("_InGame");
-		MainCamera main = WaitForMusic(host);
+		MainCamera main = StartServerSong(host);
 		for (int i = 0; i < 10; i++)
 		{
 			WaitForBlock(host, i);

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -118,17 +117,6 @@ public class ServerSessionTests
 		Assert.Contains(EngineHost.Drawn, r => r.m_szKind == "toggle on");
 	}
 
-	/// <summary>A message as the game server frames it: identifier, command, payload size, payload.</summary>
-	static byte[] Message(short iCmd, params byte[] payload)
-	{
-		MemoryStream stream = new MemoryStream();
-		stream.Write(BitConverter.GetBytes(ServerClient.headerIdentify), 0, 4);
-		stream.Write(BitConverter.GetBytes(iCmd), 0, 2);
-		stream.Write(BitConverter.GetBytes((short)payload.Length), 0, 2);
-		stream.Write(payload, 0, payload.Length);
-		return stream.ToArray();
-	}
-
 	[Fact]
 	public void BytesThatStartNoMessageAndAnUnknownCommandAreSkippedAndTheLoginAfterThemIsRead()
 	{
@@ -148,11 +136,9 @@ public class ServerSessionTests
 				NetworkStream stream = peer.GetStream();
 				stream.Write(new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
 				host.Do("wait 0.5");
-				byte[] unknown = Message(99, 9, 9, 9, 9), login = Message(2, 0);
-				byte[] both = new byte[unknown.Length + login.Length];
-				unknown.CopyTo(both, 0);
-				login.CopyTo(both, unknown.Length);
-				stream.Write(both);
+				// both framed as the stand-in game server frames them, and read by the game at once
+				StandInGameServer.SendFrame(stream, 99, new byte[] { 9, 9, 9, 9 });
+				StandInGameServer.SendFrame(stream, 2, new byte[] { 0 });
 				host.Do("wait 0.5");
 				Assert.Equal("_GameStart", EngineHost.LoadedLevel);
 			}

@@ -282,7 +282,7 @@ internal class StandInGameServer : StandInListener
 		return cData.ToArray();
 	}
 
-	private static void SendFrame(Stream cStream, short iCommand, byte[] aPayload)
+	internal static void SendFrame(Stream cStream, short iCommand, byte[] aPayload)
 	{
 		MemoryStream cFrame = new MemoryStream();
 		byte[] aHeader = new byte[HEADER_SIZE];
