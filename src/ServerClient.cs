@@ -156,7 +156,7 @@ public class ServerClient : MonoBehaviour {
     }
 
     /// <summary>
-    /// Resets the текст сервера.
+    /// Resets the server text.
     /// </summary>
     public void ResetServerText()
     {
@@ -272,8 +272,7 @@ public class ServerClient : MonoBehaviour {
                 if (byteSize > 0)
                 {
                     byte[] buffer = new byte[byteSize];
-                    SocketFlags flag = SocketFlags.None;
-                    _socket.Receive(buffer, byteSize, flag);
+                    _socket.Receive(buffer, byteSize, SocketFlags.None);
 
                     _readBuffer.Write(buffer, 0, byteSize);
                 }
@@ -303,7 +302,7 @@ public class ServerClient : MonoBehaviour {
 
         int identify = GetInt();
 
-        if (identify == (int)headerIdentify)
+        if (identify == headerIdentify)
         {
             short cmd = GetShort();
             short size = GetShort();
@@ -311,7 +310,7 @@ public class ServerClient : MonoBehaviour {
             if (_readBuffer.Length - headerSize >= size)
             {
                 //command result
-                switch ((short)cmd)
+                switch (cmd)
                 {
                     case SVR_LOGIN:
                     {
@@ -371,14 +370,14 @@ public class ServerClient : MonoBehaviour {
                         {
                             iIndex = GetByte();
                             iScore = GetInt();
+                            iPlayCountEasy = GetInt();
+
                             iPlayCountNormal = GetInt();
 
                             iPlayCountHard = GetInt();
-
-                            iPlayCountEasy = GetInt();
                             iTotalRcvCoin = GetInt();
 
-                            Song newSong = new Song(iIndex, iScore, iPlayCountNormal, iPlayCountHard, iPlayCountEasy, iTotalRcvCoin);
+                            Song newSong = new Song(iIndex, iScore, iPlayCountEasy, iPlayCountNormal, iPlayCountHard, iTotalRcvCoin);
                             GameInfo.g_xListSong.Add(newSong);
                         }
 
@@ -489,7 +488,7 @@ public class ServerClient : MonoBehaviour {
                     }
                 }
                 
-                int restSize = (int)_readBuffer.Length - 8 - size;
+                int restSize = (int)_readBuffer.Length - headerSize - size;
                 if (restSize > 0)
                 {
                     byte[] rest = new byte[restSize];
@@ -626,12 +625,12 @@ public class ServerClient : MonoBehaviour {
         {
             iIndex = (byte)iAry;
             iScore = PlayerPrefs.GetInt("SongScore" + iAry.ToString(), 0);
-            iPlayCountNormal = PlayerPrefs.GetInt("PlayCountEasy" + iAry.ToString(), 0);
-            iPlayCountHard = PlayerPrefs.GetInt("PlayCountNormal" + iAry.ToString(), 0);
-            iPlayCountEasy = PlayerPrefs.GetInt("PlayCountHard" + iAry.ToString(), 0);
+            iPlayCountEasy = PlayerPrefs.GetInt("PlayCountEasy" + iAry.ToString(), 0);
+            iPlayCountNormal = PlayerPrefs.GetInt("PlayCountNormal" + iAry.ToString(), 0);
+            iPlayCountHard = PlayerPrefs.GetInt("PlayCountHard" + iAry.ToString(), 0);
             iTotalRcvCoin = PlayerPrefs.GetInt("TotalRcvCoin" + iAry.ToString(), 0);
 
-            Song newSong = new Song(iIndex, iScore, iPlayCountNormal, iPlayCountHard, iPlayCountEasy, iTotalRcvCoin);
+            Song newSong = new Song(iIndex, iScore, iPlayCountEasy, iPlayCountNormal, iPlayCountHard, iTotalRcvCoin);
             GameInfo.g_xListSong.Add(newSong);
         }
 
@@ -652,7 +651,7 @@ public class ServerClient : MonoBehaviour {
         int iScore;
         string szUserId;
 
-        int[] iTmpRank = new int[10];
+        int[] iTmpRank = new int[MAX_RANKINGLIST];
 
         GameInfo.g_iMyRanking = 0;
         GameInfo.g_iRankMyHighScore = PlayerPrefs.GetInt("SongScoreRank" + iSongIndex.ToString() + "_" + "0");
@@ -1052,7 +1051,7 @@ public class ServerClient : MonoBehaviour {
         if (readSize != iSize)
             return 0;
 
-        return (byte)b[0];
+        return b[0];
     }
 
     public short GetShort()
@@ -1173,23 +1172,23 @@ public class ServerClient : MonoBehaviour {
         public void AddToBuffer(string data, int length)
         {
             byte[] b = Encoding.UTF8.GetBytes(data);
-            byte[] size = new byte[length];
+            byte[] padded = new byte[length];
 
             for (int i = 0; i < length - 1; i++)
             {
                 if (i < b.Length)
                 {
-                    size[i] = b[i];
+                    padded[i] = b[i];
                 }
                 else
                 {
-                    size[i] = 0;
+                    padded[i] = 0;
                 }
             }
 
-            size[length - 1] = 0;   // end
+            padded[length - 1] = 0;   // end
 
-            bufferMem.Write(size, 0, size.Length);
+            bufferMem.Write(padded, 0, padded.Length);
         }
 
         public bool Send(Socket sock, short iCmd)
