@@ -89,7 +89,7 @@ public class ProcAppBase : MonoBehaviour {
 	/// so scale = 720/320 = 2.25, X offset 0 and Y offset (1280-1080)/2 = 100.
 	/// </summary>
 	protected void SetScreenScale() {
-		float desireRatio = (float)sizeDesignScreen[screenMode].x /
+		float desireRatio = sizeDesignScreen[screenMode].x /
 			sizeDesignScreen[screenMode].y;
 		float deviceRatio = (float)Screen.width / Screen.height;
 		float rateScale = (float)Screen.height / sizeDesignScreen[screenMode].y;
@@ -160,10 +160,10 @@ public class ProcAppBase : MonoBehaviour {
 	/// </summary>
 	protected string ParseData(string text, string key)
     {
-		StringReader m_streamReader = new StringReader(text);
+		StringReader streamReader = new StringReader(text);
         string szLine;
         bool bMessageHeaderFound = false;
-        while ((szLine = m_streamReader.ReadLine()) != null)
+        while ((szLine = streamReader.ReadLine()) != null)
         {
             string szTrimed = szLine.Trim();
             if (szTrimed.Length == 0)

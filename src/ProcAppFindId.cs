@@ -80,7 +80,7 @@ public class ProcAppFindId : ProcAppBase
 			}
 			else
 			{
-				StartCoroutine(OnLogin());
+				StartCoroutine(OnFindId());
 			}
 		}
 		
@@ -90,7 +90,7 @@ public class ProcAppFindId : ProcAppBase
 		}
 	}
 	
-	IEnumerator OnLogin()
+	IEnumerator OnFindId()
 	{
 		if(waitForFindId)
 		{
@@ -100,7 +100,7 @@ public class ProcAppFindId : ProcAppBase
 		
 		ShowMessage(stMsgWait[langMode], 0, false);
 		
-		string url = "http://203.0.113.10/appsupport/findid.asp";
+		string url = appBaseUrl + appFindIdUrl;
 		
 		WWWForm webForm = new WWWForm();
 		webForm.AddField("email", Base64Hash(email));

@@ -80,10 +80,10 @@ public class ProcAppJoin : ProcAppBase
 	{
 		SetScreenScale();
 		
-		if(langMode == 0)
+		if(langMode == langKor)
 		{
 			stMsgResult = stMsgResultKor;
-		} else if(langMode == 1)
+		} else if(langMode == langEng)
 		{
 			stMsgResult = stMsgResultEng;
 		}
@@ -169,13 +169,13 @@ public class ProcAppJoin : ProcAppBase
 		
 		ShowMessage(stMsgWait[langMode], 0, false);
 		
-		string url = "http://203.0.113.10/appsupport/join.asp";
+		string url = appBaseUrl + appJoinUrl;
 		
 		WWWForm webForm = new WWWForm();
 		webForm.AddField("id", userid);
 		webForm.AddField("pw", MD5Hash(password));
 		webForm.AddField("email", Base64Hash(email));
-		webForm.AddField("gameCode", 158);
+		webForm.AddField("gameCode", gameCode);
 		webForm.AddField("secure", "1");
 		
 		WWW web = new WWW(url, webForm);

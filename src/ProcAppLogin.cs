@@ -63,7 +63,7 @@ public class ProcAppLogin : ProcAppBase
 	{
 		SetScreenScale();
 		
-		langMode = PlayerPrefs.GetInt("LanguageIndex", 1);
+		langMode = PlayerPrefs.GetInt("LanguageIndex", langEng);
 		
 		waitForLogin = false;
 		
@@ -140,12 +140,12 @@ public class ProcAppLogin : ProcAppBase
 		
 		if(GUI.Button(rectLangSelectKor[screenMode], stLangSelect[0]))
 		{
-			langMode = 0;
+			langMode = langKor;
 			PlayerPrefs.SetInt("LanguageIndex", langMode);
 		}
 		if(GUI.Button(rectLangSelectEng[screenMode], stLangSelect[1]))
 		{
-			langMode = 1;
+			langMode = langEng;
 			PlayerPrefs.SetInt("LanguageIndex", langMode);
 		}
 	}
@@ -160,7 +160,7 @@ public class ProcAppLogin : ProcAppBase
 		
 		ShowMessage(stMsgWait[langMode], 0, false);
 		
-		string url = "http://203.0.113.10/appsupport/login.asp";
+		string url = appBaseUrl + appLoginUrl;
 		
 		WWWForm webForm = new WWWForm();
 		webForm.AddField("id", userid);
@@ -169,7 +169,7 @@ public class ProcAppLogin : ProcAppBase
 			passwordHash = MD5Hash(password);
 		}
 		webForm.AddField("pw", passwordHash);
-		webForm.AddField("gamecode", 158);
+		webForm.AddField("gamecode", gameCode);
 		webForm.AddField("secure", "1");
 				
 		WWW web = new WWW(url, webForm);

@@ -60,20 +60,20 @@ public class WebContent : MonoBehaviour
         	return ;
         	
         int iLanguageIdx = PlayerPrefs.GetInt("LanguageIndex", (int)GameInfo.WORD_INDEX.INDEX_KR);
-        int iIntTmp;
+        int iSavePw;
         float fVolMusic, fVolEffect, fVolVoice;
 		fVolMusic = PlayerPrefs.GetFloat( "VolumeMusic" ,1.0f );
 		fVolEffect = PlayerPrefs.GetFloat( "VolumeEffect" , 1.0f );
 		fVolVoice = PlayerPrefs.GetFloat( "VolumeVoice" , 1.0f );
 		
 		// ID / Password 세이브..
-		iIntTmp = PlayerPrefs.GetInt("BLMemberSavePw");
+		iSavePw = PlayerPrefs.GetInt("BLMemberSavePw");
 		string szID = PlayerPrefs.GetString("BLMemberUserID");
 		string szPassword = PlayerPrefs.GetString("BLMemberPassword");
 		
         PlayerPrefs.DeleteAll();
         
-        PlayerPrefs.SetInt("BLMemberSavePw", iIntTmp);
+        PlayerPrefs.SetInt("BLMemberSavePw", iSavePw);
 		PlayerPrefs.SetString("BLMemberUserID", szID);
 		PlayerPrefs.SetString("BLMemberPassword", szPassword);     
 		
