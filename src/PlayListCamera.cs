@@ -501,7 +501,7 @@ public class PlayListCamera : MonoBehaviour
         // The object name is a comma-joined record: index, bought flag, title, the word set with
         // its word range, price, then three return values. For index 2 the range reads "201 -
         // 300". Other code reads the leading index back from this name.
-        string vTemp = iIndex.ToString() + ","
+        string szObjName = iIndex.ToString() + ","
                     + m_szStageBuy[iIndex] + ","
                     + m_szStageTitle[iIndex] + ","
                     + m_szWordsetName[GameInfo.g_iWordIndex] + " " + (iIndex * 100 + 1).ToString() + " - " + ((iIndex + 1) * 100).ToString() + ","
@@ -509,7 +509,7 @@ public class PlayListCamera : MonoBehaviour
                     + m_szStageReturn0[iIndex] + ","
                     + m_szStageReturn1[iIndex] + ","
                     + m_szStageReturn2[iIndex] + ",";
-        return vTemp;
+        return szObjName;
     }
 
     // 플레이 가능한 song block 을 생성하고 y 그범위안에 위치 나누기

@@ -282,7 +282,7 @@ public class RankingListCamera : MonoBehaviour {
 		// Once the touch became a scroll, neither press nor release triggers any button.
 		if(m_bTouchScroll == true) return;
 		
-		int iBuyPoint = 0;
+		int iStageIndex = 0;
 		
 		if(bPress)
 		{
@@ -314,9 +314,9 @@ public class RankingListCamera : MonoBehaviour {
 			// Rows sit on layer 10 under the list parent and are named by stage index, so the name
 			// parses to the index into the title array.
 			if(hit.transform.gameObject.layer == 10 && hit.transform.parent.name == "RankinglistParent") {
-				iBuyPoint = Convert.ToInt32(hit.transform.name);
+				iStageIndex = Convert.ToInt32(hit.transform.name);
 				
-					GameInfo.g_szRankTitle = m_szStageTitle[iBuyPoint];
+					GameInfo.g_szRankTitle = m_szStageTitle[iStageIndex];
 					netWork.PlayEffectSound(2,GameInfo.g_fVolumeEffect);
 					
 					if(netWork == null)
@@ -423,43 +423,43 @@ public class RankingListCamera : MonoBehaviour {
 			
 			for( int j = 0 ; j < m_iStageCount ; j++)
 			{
-				string szAmp = m_szStageInfo[j];
+				string szContents = m_szStageInfo[j];
 				
 				nCount1 = 0;
 				iGabStart2 = 0;
 				iGabStart = 0;
 				int k = 0;
 				
-				for( k = 0 ; k < szAmp.Length ; k++){
-					if(szAmp[k].ToString() == ",") nCount1 ++;
+				for( k = 0 ; k < szContents.Length ; k++){
+					if(szContents[k].ToString() == ",") nCount1 ++;
 				}
 				
 				for( k = 0 ; k < nCount1 ; k++ ){
 					// IndexOf finds the next comma from just past the previous one; the pair of
 					// offsets bounds each field.
-					iGabStart2 = szAmp.IndexOf(",",iGabStart2);
+					iGabStart2 = szContents.IndexOf(",",iGabStart2);
 					
 					if(k == 0) {
-						m_szStageBuy[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStageBuy[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					
 					if(k == 1) {
-						m_szStageTitle[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStageTitle[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					if(k == 2) {
-						m_szStageTheme[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStageTheme[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					if(k == 3) {
-						m_szStagePrice[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStagePrice[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					if(k == 4) {
-						m_szStageReturn0[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStageReturn0[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					if(k == 5) {
-						m_szStageReturn1[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStageReturn1[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					if(k == 6) {
-						m_szStageReturn2[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+						m_szStageReturn2[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					}
 					
 					iGabStart2 ++;
@@ -477,7 +477,7 @@ public class RankingListCamera : MonoBehaviour {
 		int nCount = 0;
 		int iGabStart = 0;
 		int iGabStart2 = 0;
-		string szAmp;
+		string szContents;
 		
 		TextAsset SetData;
 		
@@ -487,9 +487,9 @@ public class RankingListCamera : MonoBehaviour {
 		
 		while(m_cXml.Read()) {
 			if(m_cXml.GetIsOpeningTag() == true && m_cXml.GetTagName() == szKeyWord){
-				szAmp = m_cXml.GetContentName();
-				for(int i = 0 ; i < szAmp.Length ; i ++){
-					if(szAmp[i].ToString() == "/") nCount ++;
+				szContents = m_cXml.GetContentName();
+				for(int i = 0 ; i < szContents.Length ; i ++){
+					if(szContents[i].ToString() == "/") nCount ++;
 				}
 
 				if(GameInfo.g_bLiteVersion == true) {
@@ -500,9 +500,9 @@ public class RankingListCamera : MonoBehaviour {
 				if(szKeyWord == "StageInfo") m_szStageInfo = new string[nCount];
 				
 				for(int j = 0 ; j < nCount ; j ++){
-					iGabStart2 = szAmp.IndexOf("/",iGabStart2);
+					iGabStart2 = szContents.IndexOf("/",iGabStart2);
 
-					if(szKeyWord == "StageInfo") m_szStageInfo[j] = szAmp.Substring(iGabStart,iGabStart2-iGabStart);
+					if(szKeyWord == "StageInfo") m_szStageInfo[j] = szContents.Substring(iGabStart,iGabStart2-iGabStart);
 					
 					iGabStart2 ++;
 					iGabStart = iGabStart2;

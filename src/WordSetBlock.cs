@@ -93,11 +93,11 @@ public class WordSetBlock : MonoBehaviour {
 		// The name is built as "index,buy,title,theme,price,..." by WordSetCamera. Only
 		// comma-ended fields count. For example "3,1,Basic,Travel,100," gives index 3, buy 1 and
 		// price 100.
-		string szTitle = name;
+		string szInfo = name;
 		
-		for( i = 0 ; i < szTitle.Length ; i++)
+		for( i = 0 ; i < szInfo.Length ; i++)
 		{
-			if(szTitle[i].ToString()==",")
+			if(szInfo[i].ToString()==",")
 			{
 				n += 1;
 			}
@@ -105,27 +105,27 @@ public class WordSetBlock : MonoBehaviour {
 		
 		for( i = 0 ; i < n ; i++)
 		{
-			iTail = szTitle.IndexOf(",",iTail);
+			iTail = szInfo.IndexOf(",",iTail);
 			if(i==0)
 			{
-				m_iThisIndex = System.Convert.ToInt32(szTitle.Substring(iHead,iTail -iHead));
+				m_iThisIndex = System.Convert.ToInt32(szInfo.Substring(iHead,iTail -iHead));
 			}
 			
 			if(i==1)
 			{
-				m_iStageBuy = System.Convert.ToInt32(szTitle.Substring(iHead,iTail -iHead));
+				m_iStageBuy = System.Convert.ToInt32(szInfo.Substring(iHead,iTail -iHead));
 			}
 			if(i==2)
 			{
-				m_szStageTitle = szTitle.Substring(iHead,iTail -iHead);
+				m_szStageTitle = szInfo.Substring(iHead,iTail -iHead);
 			}
 			if(i==3)
 			{
-				m_szStageTheme = szTitle.Substring(iHead,iTail -iHead);
+				m_szStageTheme = szInfo.Substring(iHead,iTail -iHead);
 			}
 			if(i==4)
 			{
-				m_iStagePrice = System.Convert.ToInt32(szTitle.Substring(iHead,iTail -iHead));
+				m_iStagePrice = System.Convert.ToInt32(szInfo.Substring(iHead,iTail -iHead));
 			}
 			iTail += 1;
 			iHead = iTail;

@@ -611,14 +611,14 @@ public class WordSetCamera : MonoBehaviour {
 			m_szWordSetReturn2 = new string[m_iWordSetCount];
 			for(ii=0;ii<m_iWordSetCount;ii++)
 			{
-				string szTitle = m_szWordSetInfo[ii];
+				string szInfo = m_szWordSetInfo[ii];
 				iCount=0;
 				iHead=0;
 				iTail=0;
 				
-				for(i=0;i<szTitle.Length;i++)
+				for(i=0;i<szInfo.Length;i++)
 				{
-					if(szTitle[i].ToString()==",")
+					if(szInfo[i].ToString()==",")
 					{
 						iCount++;
 					}
@@ -628,34 +628,34 @@ public class WordSetCamera : MonoBehaviour {
 				// comma is dropped.
 				for(i=0;i<iCount;i++)
 				{
-					iTail = szTitle.IndexOf(",",iTail);
+					iTail = szInfo.IndexOf(",",iTail);
 					if(i==0)
 					{
-						m_szWordSetBuy[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetBuy[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					if(i==1)
 					{
-						m_szWordSetTitle[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetTitle[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					if(i==2)
 					{
-						m_szWordSetTheme[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetTheme[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					if(i==3)
 					{
-						m_szWordSetPrice[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetPrice[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					if(i==4)
 					{
-						m_szWordSetReturn0[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetReturn0[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					if(i==5)
 					{
-						m_szWordSetReturn1[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetReturn1[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					if(i==6)
 					{
-						m_szWordSetReturn2[ii] = szTitle.Substring(iHead,iTail-iHead);
+						m_szWordSetReturn2[ii] = szInfo.Substring(iHead,iTail-iHead);
 					}
 					iTail += 1;
 					iHead = iTail;
