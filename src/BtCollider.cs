@@ -131,12 +131,12 @@ public class BtCollider : MonoBehaviour
 				
 		// The distance to the judge line uses the block's y. Example: y = -45 gives 9.67, which is
 		// under 14, so Perfect.
-		float fCurColliderPos_x = -35.33f;
-		float fBlockPos_x = hit.transform.position.y;
+		float fCurColliderPos_y = -35.33f;
+		float fBlockPos_y = hit.transform.position.y;
 				
 		m_fCullTimer = 0;
 		
-		fCurColliderPos_x = SetPlus(fCurColliderPos_x - fBlockPos_x);
+		fCurColliderPos_y = SetPlus(fCurColliderPos_y - fBlockPos_y);
 		
 		// 첫 히트 체크.		
 		if(hit.name == "TargetPlane")
@@ -146,7 +146,7 @@ public class BtCollider : MonoBehaviour
 			m_bTriggerStay = true;			
 		}
 		
-		if(fCurColliderPos_x < 14)
+		if(fCurColliderPos_y < 14)
 		{
 			szScoreCategory = "1";						
 			
@@ -160,7 +160,7 @@ public class BtCollider : MonoBehaviour
 				mainCam.SetScore(50);	
 			}
 		}
-		else if(fCurColliderPos_x < 49)
+		else if(fCurColliderPos_y < 49)
 		{
 			szScoreCategory = "2";			
 			if(hit.tag == "2")

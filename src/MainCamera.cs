@@ -504,7 +504,7 @@ public class MainCamera : MonoBehaviour
 		// (i+1)*10 long, so index 5 is a 60-length bar placed at y = (100-60)*2.5*-0.5+40 = -10.
 		for(int i = 0; i < m_gObjLifeBarLeft.Length; i++)
 		{
-			int iTemp = (i + 1) * m_iMaxDestroyCount;
+			int iTemp = (i + 1) * 10;
 			
 			m_gObjLifeBarLeft[i] = Instantiate(m_gObjLefeBarPrefab, new Vector3(0.0f, (m_iMaxLife - iTemp) * 2.5f * -0.5f + 40, 777.0f), Quaternion.Euler(new Vector3(270.0f, 0, 0))) as GameObject;
 			m_gObjLifeBarLeft[i].transform.localScale = new Vector3(1, 1.0f, iTemp * 0.01f);
@@ -994,8 +994,8 @@ public class MainCamera : MonoBehaviour
 	public void ShowDestroyEffect(Vector3 vPos)
 	{
 		bool bExistEffect = false;
-		float tt = 1000;
-		int t0 = 0;
+		float fMinTimer = 1000;
+		int iMinIndex = 0;
 		for(int i = 0; i < m_iMaxDestroyCount; i++)
 		{
 			if (m_fEfDestroyTimer[i] > 0)
@@ -1012,17 +1012,17 @@ public class MainCamera : MonoBehaviour
 		{
 			for(int i = 0; i < m_iMaxDestroyCount; i++)
 			{
-				if (tt > m_fEfDestroyTimer[i])
+				if (fMinTimer > m_fEfDestroyTimer[i])
 				{
-					tt = m_fEfDestroyTimer[i];
-					t0 = i;
+					fMinTimer = m_fEfDestroyTimer[i];
+					iMinIndex = i;
 				}
 			}
 
-			m_gObjDestroyArray[t0].gameObject.active = true;
-			m_gObjDestroyArray[t0].particleEmitter.ClearParticles();
-			m_gObjDestroyArray[t0].transform.position = vPos;
-			m_fEfDestroyTimer[t0] = 0.5f;
+			m_gObjDestroyArray[iMinIndex].gameObject.active = true;
+			m_gObjDestroyArray[iMinIndex].particleEmitter.ClearParticles();
+			m_gObjDestroyArray[iMinIndex].transform.position = vPos;
+			m_fEfDestroyTimer[iMinIndex] = 0.5f;
 		}
 	}
 	
@@ -1032,7 +1032,7 @@ public class MainCamera : MonoBehaviour
 	/// </summary>
 	private void InGameTimer()
 	{
-		float fSpeed = Time.deltaTime;
+		float fPassTime = Time.deltaTime;
 		for(int i = 0; i < m_iMaxDestroyCount; i++)
 		{
 			if (m_fEfDestroyTimer[i] <= 0)
@@ -1041,7 +1041,7 @@ public class MainCamera : MonoBehaviour
 			if (m_fEfDestroyTimer[i] < 0.5f)
 				m_gObjDestroyArray[i].gameObject.active = true;
 				
-			m_fEfDestroyTimer[i] -= fSpeed;
+			m_fEfDestroyTimer[i] -= fPassTime;
 			if (m_fEfDestroyTimer[i] <= 0)
 				m_gObjDestroyArray[i].gameObject.active = false;
 		}
@@ -1050,7 +1050,7 @@ public class MainCamera : MonoBehaviour
 		{
 			if (m_fVisibleTimer[i] > 0)
 			{
-				m_fVisibleTimer[i] -= fSpeed;
+				m_fVisibleTimer[i] -= fPassTime;
 				// When the 0.2 s highlight ends, the lane button returns. Sound 5 plays if no
 				// block was hit while the highlight was on.
 				if (m_fVisibleTimer[i] < 0)
@@ -1067,7 +1067,7 @@ public class MainCamera : MonoBehaviour
 			
 			if (m_fOneShotTimer[i] > 0)
 			{
-				m_fOneShotTimer[i] -= fSpeed;
+				m_fOneShotTimer[i] -= fPassTime;
 
 				if (m_fOneShotTimer[i] != 0.5f && !m_gObjBtDownOneShot[i].gameObject.active)
 				{
@@ -1092,7 +1092,7 @@ public class MainCamera : MonoBehaviour
 		//wave timer
 		if (m_fNextWaveTimer > 0)
 		{
-			m_fNextWaveTimer -= fSpeed;
+			m_fNextWaveTimer -= fPassTime;
 			if (m_fNextWaveTimer < 0)
 			{
 				m_fNextWaveTimer = 0;
@@ -1109,7 +1109,7 @@ public class MainCamera : MonoBehaviour
 		// opening more than once.
 		if (m_fGameResultTimer > 0 && !m_bGameResult)
 		{
-			m_fGameResultTimer -= fSpeed;
+			m_fGameResultTimer -= fPassTime;
 			if (m_fGameResultTimer < 0)
 			{
 				m_fGameResultTimer = 0;
@@ -1179,16 +1179,16 @@ public class MainCamera : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the voice clip for word index com at the voice volume and stores its length, so
+	/// Plays the voice clip for word index iIndex at the voice volume and stores its length, so
 	/// WordReplay waits for it to finish. Indices out of range, missing clips and finished rounds
 	/// are skipped.
 	/// </summary>
-	private void WordSoundPlayer(int com)
+	private void WordSoundPlayer(int iIndex)
 	{
-        if (com < 0 || com >= m_WordSoundArray.Length)
+        if (iIndex < 0 || iIndex >= m_WordSoundArray.Length)
             return;
 
-		if (!(AudioClip)m_WordSoundArray[com])
+		if (!m_WordSoundArray[iIndex])
 			return;
 			
 		if (m_bGameClear || m_bGameOver)
@@ -1196,8 +1196,8 @@ public class MainCamera : MonoBehaviour
 			return;
 		}
 
-        AudioSource.PlayClipAtPoint(m_WordSoundArray[com], transform.position, m_fVolumeVoice);
-        m_fCurWordPlayLength = m_WordSoundArray[com].length;
+        AudioSource.PlayClipAtPoint(m_WordSoundArray[iIndex], transform.position, m_fVolumeVoice);
+        m_fCurWordPlayLength = m_WordSoundArray[iIndex].length;
 	}
 	
 	private void BtAction(string szBtName, bool bPress)
@@ -1327,7 +1327,7 @@ public class MainCamera : MonoBehaviour
 			bool bExistRank = false;
 			// With m_bServer false, the score goes into local rank slot 9 only if it beats that
 			// slot and is not already in any of slots 0 to 9.
-			for(int i = 0; i < m_iMaxDestroyCount; i++)
+			for(int i = 0; i < 10; i++)
 			{
 				if (PlayerPrefs.GetInt("SongScoreRank" + GameInfo.g_iMusicIndex.ToString() + "_" + i.ToString()) == g_iScore)
 					bExistRank = true;

@@ -56,11 +56,11 @@ public class RandomScale : MonoBehaviour {
 		
 		if(mainCam.g_iCombo < 100)
 		{
-			m_fTargetScale = ((float)Random.Range(0.1f, 2.0f)) * 0.1f;
+			m_fTargetScale = Random.Range(0.1f, 2.0f) * 0.1f;
 		}
 		else
 		{
-			m_fTargetScale = ((float)Random.Range(0.5f, fScale * 15.0f)) * 0.1f;	
+			m_fTargetScale = Random.Range(0.5f, fScale * 15.0f) * 0.1f;	
 		}
 		// A new target is picked every 1.0 to 3.0 seconds; the integer Range excludes 31.
 		m_fResetTimer = ((float)Random.Range(10, 31)) * 0.1f;

@@ -45,15 +45,15 @@ public class ShowTimeCamera : MonoBehaviour
 			m_bCurMouseDown[i] = false;
 		}
 		
-		foreach( Touch Touch in Input.touches )
+		foreach( Touch touch in Input.touches )
 		{
-			if ( Touch.phase != TouchPhase.Ended && Touch.phase != TouchPhase.Canceled )
+			if ( touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled )
 			{
-				if ( Touch.fingerId > m_iMaxTouchCount - 1 )
+				if ( touch.fingerId > m_iMaxTouchCount - 1 )
 					continue;
 				
-				m_bCurMouseDown[Touch.fingerId] = true;
-				m_Touch[Touch.fingerId] = Touch;
+				m_bCurMouseDown[touch.fingerId] = true;
+				m_Touch[touch.fingerId] = touch;
 			}					
 		}
 		

@@ -21,12 +21,12 @@ public class ShowTimeManagement : MonoBehaviour
 	
 	void OnEnable()
 	{
-		m_bNeedCreate = new bool[9];
-		m_fResetTimer = new float[9];
-		m_vBlockPos = new Vector3[9];
-		m_fBlockScale = new float[9];
-		m_iBlockTexIdx = new int[9];
-		for ( int i = 0 ; i < 9 ; i++ )
+		m_bNeedCreate = new bool[MAX_BLOCKCOUNT];
+		m_fResetTimer = new float[MAX_BLOCKCOUNT];
+		m_vBlockPos = new Vector3[MAX_BLOCKCOUNT];
+		m_fBlockScale = new float[MAX_BLOCKCOUNT];
+		m_iBlockTexIdx = new int[MAX_BLOCKCOUNT];
+		for ( int i = 0 ; i < MAX_BLOCKCOUNT ; i++ )
 			m_fResetTimer[i] = 0.001f;
 		
 		m_bFirstBlock = true;
@@ -133,7 +133,7 @@ public class ShowTimeManagement : MonoBehaviour
 	private bool CheckObjInputPoint( string szTag, Vector3 vRandPos, float fRandScale )
 	{
 		float 	fDist = 0;
-		int iTagVal;
+		int iBlockIdx;
 		GameObject[] targetObjs = GameObject.FindGameObjectsWithTag( szTag );
 		foreach( GameObject gObj in targetObjs )
 		{
@@ -143,8 +143,8 @@ public class ShowTimeManagement : MonoBehaviour
 			if ( fDist < 120 )
 				return false;
 				
-			iTagVal =  Convert.ToInt32(gObj.transform.name);	
-			if ( fDist < (m_fBlockScale[iTagVal] * 60 + fRandScale * 60) )					// compare image size
+			iBlockIdx =  Convert.ToInt32(gObj.transform.name);	
+			if ( fDist < (m_fBlockScale[iBlockIdx] * 60 + fRandScale * 60) )					// compare image size
 				return false;
 		}
 		
